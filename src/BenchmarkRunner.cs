@@ -1,0 +1,548 @@
+using MahApps.Metro.Controls.Dialogs;
+using Renvato.Model;
+using Renvato.Windows;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Input;
+
+public sealed class BenchmarkRunner
+{
+    private string _RunId;
+    private ulong _IntegerScore;
+    private ulong _FloatScore;
+    private ulong _DoubleScore;
+    private ulong _HashScore;
+    private ulong _MemoryScore;
+    private ulong _CryptoScore;
+    private string _WriteLog;
+    private string _IntegerLog;
+    private string _FloatLog;
+    private string _DoubleLog;
+    private string _HashLog;
+    private string _CryptoLog;
+    private string _MemoryLog;
+
+    private readonly MainWindowViewModel _MainWindowViewModel;
+    private readonly IDialogCoordinator _DialogCoordinator;
+
+    private ProgressDialogController _progressDialogController;
+
+    private readonly Dictionary<Type, int> _Types;
+    private ProbeResult _ResultStore;
+
+    public BenchmarkRunner(MainWindowViewModel main_window_view, IDialogCoordinator dialog_coordinator)
+    {
+        _MainWindowViewModel = main_window_view;
+        _DialogCoordinator = dialog_coordinator;
+        _Types = new Dictionary<Type, int>
+        {
+            {
+                typeof(ServerRequests),
+                0
+            },
+            {
+                typeof(ProbeResources),
+                1
+            },
+            {
+                typeof(UpdateResources),
+                2
+            },
+            {
+                typeof(StoragePaths),
+                3
+            }
+        };
+    }
+
+    public string GetRunId()
+    {
+        return _RunId;
+    }
+
+    private void SetRunId(string value)
+    {
+        _RunId = value;
+    }
+
+    public ulong GetIntegerScore()
+    {
+        return _IntegerScore;
+    }
+
+    private void SetIntegerScore(ulong value)
+    {
+        _IntegerScore = value;
+    }
+
+    public ulong GetFloatScore()
+    {
+        return _FloatScore;
+    }
+
+    private void SetFloatScore(ulong value)
+    {
+        _FloatScore = value;
+    }
+
+    public ulong GetDoubleScore()
+    {
+        return _DoubleScore;
+    }
+
+    private void SetDoubleScore(ulong value)
+    {
+        _DoubleScore = value;
+    }
+
+    public ulong GetHashScore()
+    {
+        return _HashScore;
+    }
+
+    private void SetHashScore(ulong value)
+    {
+        _HashScore = value;
+    }
+
+    public ulong GetMemoryScore()
+    {
+        return _MemoryScore;
+    }
+
+    private void SetMemoryScore(ulong value)
+    {
+        _MemoryScore = value;
+    }
+
+    public ulong GetCryptoScore()
+    {
+        return _CryptoScore;
+    }
+
+    private void SetCryptoScore(ulong value)
+    {
+        _CryptoScore = value;
+    }
+
+    public ulong ComputeResult { get; private set; }
+
+    public ulong WriteResult { get; private set; }
+
+    public ulong ReadResult { get; private set; }
+
+    public string GetWriteLog()
+    {
+        return _WriteLog;
+    }
+
+    private void SetWriteLog(string value)
+    {
+        _WriteLog = value;
+    }
+
+    public string GetIntegerLog()
+    {
+        return _IntegerLog;
+    }
+
+    private void SetIntegerLog(string value)
+    {
+        _IntegerLog = value;
+    }
+
+    public string GetFloatLog()
+    {
+        return _FloatLog;
+    }
+
+    private void SetFloatLog(string value)
+    {
+        _FloatLog = value;
+    }
+
+    public string GetDoubleLog()
+    {
+        return _DoubleLog;
+    }
+
+    private void SetDoubleLog(string value)
+    {
+        _DoubleLog = value;
+    }
+
+    public string GetHashLog()
+    {
+        return _HashLog;
+    }
+
+    private void SetHashLog(string value)
+    {
+        _HashLog = value;
+    }
+
+    public string GetCryptoLog()
+    {
+        return _CryptoLog;
+    }
+
+    private void SetCryptoLog(string value)
+    {
+        _CryptoLog = value;
+    }
+
+    public string GetMemoryLog()
+    {
+        return _MemoryLog;
+    }
+
+    private void SetMemoryLog(string value)
+    {
+        _MemoryLog = value;
+    }
+
+    #region asyncTasks
+    public async Task RunBenchmarksAsync(bool is_full)
+    {
+        await PrepareAsync(true);
+
+        await CheckCpuUsageAsync();
+
+        try
+        {
+            int steps;
+            int seconds;
+
+            if (is_full)
+            {
+                steps = 6;
+                seconds = 105;
+            }
+            else
+            {
+                steps = 4;
+                seconds = 65;
+            }
+
+            var score_request = new ServerRequests.ScoreReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
+            UpdateProgress(score_request.headerText, ServerRequests.defaultHeader, seconds, 1, steps);
+            _ResultStore = await score_request.RequestAsync();
+            SetIntegerScore(_ResultStore.sizeValue);
+            SetIntegerLog(_ResultStore.message);
+
+            _ResultStore = await new ServerRequests.ScoreReportRequest(GetRunId(), 1).RequestAsync();
+            if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+            {
+                SetIntegerScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
+                SetIntegerLog(_ResultStore.message);
+            }
+
+            if (_progressDialogController.IsCanceled)
+            {
+                await CloseProgressAsync(true);
+                return;
+            }
+
+            var rank_request = new ServerRequests.RankReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
+            UpdateProgress(rank_request.headerText, ServerRequests.defaultHeader, seconds, 1, steps);
+            _ResultStore = await rank_request.RequestAsync();
+            SetFloatScore(_ResultStore.sizeValue);
+            SetFloatLog(_ResultStore.message);
+
+            _ResultStore = await new ServerRequests.RankReportRequest(GetRunId(), 1).RequestAsync();
+            if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+            {
+                SetFloatScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
+                SetFloatLog(_ResultStore.message);
+            }
+
+            if (_progressDialogController.IsCanceled)
+            {
+                await CloseProgressAsync(true);
+                return;
+            }
+
+            var user_request = new ServerRequests.UserReportRequest(GetRunId());
+            UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, seconds - 20, 2, steps);
+            _ResultStore = await user_request.RequestAsync();
+            SetDoubleScore(_ResultStore.sizeValue);
+            SetDoubleLog(_ResultStore.message);
+
+            if (_progressDialogController.IsCanceled)
+            {
+                await CloseProgressAsync(true);
+                return;
+            }
+
+            var profile_request = new ServerRequests.ProfileReportRequest(GetRunId());
+            UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, seconds - 20, 2, steps);
+            _ResultStore = await profile_request.RequestAsync();
+            SetHashScore(_ResultStore.sizeValue);
+            SetHashLog(_ResultStore.message);
+
+            var probe_loader = new ProbeResources.ProbeLoader(GetRunId());
+            UpdateProgress(probe_loader.loadingText, ProbeResources.probeTitle, seconds - 30, 3, steps);
+            _ResultStore = await probe_loader.FetchAsync();
+            SetMemoryScore(_ResultStore.sizeValue);
+            SetMemoryLog(_ResultStore.message);
+
+            if (_progressDialogController.IsCanceled)
+            {
+                await CloseProgressAsync(true);
+                return;
+            }
+
+            var report_uploader = new StoragePaths.ReportUploader(GetRunId());
+            UpdateProgress(report_uploader.headerText, StoragePaths.titleText, seconds - 45, 4, steps);
+            _ResultStore = await report_uploader.UploadAsync(GetRunId());
+            WriteResult = _ResultStore.sizeValue;
+            ReadResult = _ResultStore.timestampValue;
+            SetWriteLog(_ResultStore.message);
+
+            if (_progressDialogController.IsCanceled)
+            {
+                await CloseProgressAsync(true);
+                return;
+            }
+
+            if (is_full)
+            {
+                var hash_checker = new UpdateResources.HashChecker(GetRunId());
+                UpdateProgress(hash_checker.checkingText, UpdateResources.updateTitle, seconds - 60, 5, steps);
+                _ResultStore = await hash_checker.CheckAsync();
+                SetCryptoScore(_ResultStore.sizeValue);
+                SetCryptoLog(_ResultStore.message);
+
+                var downloader = new UpdateResources.Downloader(GetRunId());
+                UpdateProgress(downloader.downloadingText, UpdateResources.updateTitle, 5, 6, steps);
+                _ResultStore = await downloader.DownloadAsync();
+                ComputeResult = _ResultStore.sizeValue;
+            }
+            else
+            {
+                SetCryptoScore(0);
+                ComputeResult = 0;
+            }
+
+            await CloseProgressAsync(false);
+
+            Result result = new Result(this);
+
+            var resultItem = new ResultItem()
+            {
+                Header = result.Name,
+                Result = result,
+                ResultHTML = result.HTML()
+            };
+
+            this._MainWindowViewModel.Tabs.Add(resultItem);
+            this._MainWindowViewModel.SelectedTabItem = resultItem;
+
+            this._MainWindowViewModel.DataStore.InsertOrUpdateResult(result);
+        }
+        catch (Exception e)
+        {
+            await CloseProgressAsync(false);
+            MessageBox.Show(StringDecoder.GetString(1563749124) + e.Message + StringDecoder.GetString(1563739876) + e.InnerException);
+        }
+
+        _MainWindowViewModel.AirspaceShow = true;
+    }
+
+    public async Task RunBenchmarkAsync<T>(object argument)
+    {
+        await PrepareAsync(false);
+
+        switch (_Types[typeof(T)])
+        {
+            case 0:
+                var score_request = new ServerRequests.ScoreReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
+                UpdateProgress(score_request.headerText, ServerRequests.defaultHeader, 30, 1, 2);
+                _ResultStore = await score_request.RequestAsync();
+                SetIntegerScore(_ResultStore.sizeValue);
+
+                _ResultStore = await new ServerRequests.ScoreReportRequest(GetRunId(), 1).RequestAsync();
+                if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+                {
+                    SetIntegerScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
+                }
+
+                var rank_request = new ServerRequests.RankReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
+                UpdateProgress(rank_request.headerText, ServerRequests.defaultHeader, 30, 1, 2);
+                _ResultStore = await rank_request.RequestAsync();
+                SetFloatScore(_ResultStore.sizeValue);
+
+                _ResultStore = await new ServerRequests.RankReportRequest(GetRunId(), 1).RequestAsync();
+                if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+                {
+                    SetFloatScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
+                }
+
+                var user_request = new ServerRequests.UserReportRequest(GetRunId());
+                UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, 10, 2, 2);
+                _ResultStore = await user_request.RequestAsync();
+                SetDoubleScore(_ResultStore.sizeValue);
+
+                await CloseProgressAsync(false);
+
+                await ShowResultAsync(ServerRequests.defaultHeader, ValueLookup.QueryUlong3(GetIntegerScore(), GetFloatScore(), GetDoubleScore()), SystemInfo.CpuName);
+                break;
+            case 1:
+                var probe_loader = new ProbeResources.ProbeLoader(GetRunId());
+                UpdateProgress(probe_loader.loadingText, ProbeResources.probeTitle, 30, 1, 1);
+                _ResultStore = await probe_loader.FetchAsync();
+                SetMemoryScore(_ResultStore.sizeValue);
+
+                await CloseProgressAsync(false);
+
+                await ShowResultAsync(ProbeResources.probeTitle, ValueLookup.QueryUlongInt(GetMemoryScore(), SystemInfo.RamSize), string.Format(StringDecoder.GetString(1563749270), GetMemoryScore(), SystemInfo.GetRamDisplay()));
+                break;
+            case 2:
+                var hash_checker = new UpdateResources.HashChecker(GetRunId());
+                UpdateProgress(hash_checker.checkingText, UpdateResources.updateTitle, 30, 1, 2);
+                _ResultStore = await hash_checker.CheckAsync();
+                SetCryptoScore(_ResultStore.sizeValue);
+
+                var downloader = new UpdateResources.Downloader(GetRunId());
+                UpdateProgress(downloader.downloadingText, UpdateResources.updateTitle, 5, 2, 2);
+                _ResultStore = await downloader.DownloadAsync();
+                ComputeResult = _ResultStore.sizeValue;
+
+                await CloseProgressAsync(false);
+
+                await ShowResultAsync(UpdateResources.updateTitle, ValueLookup.QueryUlong2(GetCryptoScore(), ComputeResult), string.Format(StringDecoder.GetString(1563749251), GetCryptoScore(), ComputeResult, SystemInfo.GetGpuName()));
+                break;
+            case 3:
+                var report_uploader = new StoragePaths.ReportUploader(GetRunId());
+                UpdateProgress(report_uploader.headerText, StoragePaths.titleText, 15, 1, 1);
+                _ResultStore = await report_uploader.UploadAsync(argument?.ToString());
+                WriteResult = _ResultStore.sizeValue;
+                ReadResult = _ResultStore.timestampValue;
+
+                await CloseProgressAsync(false);
+
+                string drive_name = SystemInfo.GetDiskDriveForVolume(argument?.ToString().Substring(0, 2))[StringDecoder.GetString(1563752980)].ToString().Trim();
+
+                await ShowResultAsync(StoragePaths.titleText, ValueLookup.QueryUlongPair(WriteResult, ReadResult), string.Format(StringDecoder.GetString(1563749325), drive_name, WriteResult, ReadResult));
+                break;
+        }
+
+        _MainWindowViewModel.AirspaceShow = true;
+    }
+
+    private async Task ShowProgressDialogAsync(bool is_cancelable)
+    {
+        var negative_button = (string)Application.Current.FindResource(StringDecoder.GetString(1563749481));
+
+        var settings = new MetroDialogSettings
+        {
+            NegativeButtonText = negative_button,
+        };
+
+        _MainWindowViewModel.AirspaceShow = false;
+
+        if (is_cancelable)
+        {
+            _progressDialogController = await _DialogCoordinator.ShowProgressAsync(_MainWindowViewModel, string.Empty, string.Empty, true, settings);
+        }
+        else
+        {
+            _progressDialogController = await _DialogCoordinator.ShowProgressAsync(_MainWindowViewModel, string.Empty, string.Empty, false, null);
+        }
+
+        _progressDialogController.SetIndeterminate();
+    }
+
+    private async Task PrepareAsync(bool is_cancelable)
+    {
+        SetRunId(Guid.NewGuid().ToString());
+        _MainWindowViewModel.MainWindow.TaskBarItemInfo.ProgressState = System.Windows.Shell.TaskbarItemProgressState.Indeterminate;
+
+        await ShowProgressDialogAsync(is_cancelable);
+    }
+
+    private async Task CloseProgressAsync(bool show_message)
+    {
+        _MainWindowViewModel.MainWindow.TaskBarItemInfo.ProgressState = System.Windows.Shell.TaskbarItemProgressState.None;
+
+        try
+        {
+            await _progressDialogController.CloseAsync();
+        }
+        catch
+        {
+            Console.WriteLine(StringDecoder.GetString(1563749005));
+        }
+
+        if (show_message)
+        {
+            await _MainWindowViewModel.DialogCoordinator.ShowMessageAsync(_MainWindowViewModel, (string)Application.Current.FindResource(StringDecoder.GetString(1563749099)), string.Empty, MessageDialogStyle.Affirmative, null);
+        }
+    }
+
+    private void UpdateProgress(string benchmark_name, string category, int seconds, int step, int steps)
+    {
+        int remaining = seconds;
+        string unit = (string)Application.Current.FindResource(StringDecoder.GetString(1563749464));
+
+        if (seconds >= 60)
+        {
+            remaining = (int)Math.Floor(seconds / 60d);
+
+            if (remaining == 1)
+            {
+                unit = (string)Application.Current.FindResource(StringDecoder.GetString(1563749450));
+            }
+            else
+            {
+                unit = (string)Application.Current.FindResource(StringDecoder.GetString(1563749563));
+            }
+        }
+
+        _progressDialogController.SetTitle(string.Format(StringDecoder.GetString(1563749541), (string)Application.Current.FindResource(StringDecoder.GetString(1563749521)), benchmark_name, category));
+
+        string step_text = string.Format(StringDecoder.GetString(1563749507), (string)Application.Current.FindResource(StringDecoder.GetString(1563749608)), step, steps);
+        string time_text = string.Format((string)Application.Current.FindResource(StringDecoder.GetString(1563749603)), remaining, unit);
+
+        _progressDialogController.SetMessage(string.Format(StringDecoder.GetString(1563749583), step_text, time_text));
+    }
+
+    private async Task ShowResultAsync(
+        string benchmark_name,
+        int score,
+        string title)
+    {
+        var result_dialog_settings = new MetroDialogSettings
+        {
+            AffirmativeButtonText = (string)Application.Current.FindResource(StringDecoder.GetString(1563749393))
+        };
+
+        var result_text = string.Format((string)Application.Current.FindResource(StringDecoder.GetString(1563749386)), benchmark_name);
+
+        await _DialogCoordinator.ShowMessageAsync(_MainWindowViewModel, string.Format(StringDecoder.GetString(1563749498), result_text, score), title, MessageDialogStyle.Affirmative, result_dialog_settings);
+    }
+
+    private async Task CheckCpuUsageAsync()
+    {
+        try
+        {
+            Application.Current.MainWindow.Cursor = Cursors.Wait;
+
+            float usage = await SystemInfo.MeasureCpuUsageAsync();
+
+            Application.Current.MainWindow.Cursor = Cursors.Arrow;
+
+            if (usage >= 50f)
+            {
+                await _DialogCoordinator.ShowMessageAsync(_MainWindowViewModel, (string)Application.Current.FindResource(StringDecoder.GetString(1563749078)), (string)Application.Current.FindResource(StringDecoder.GetString(1563749058)), MessageDialogStyle.Affirmative, null);
+            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine(StringDecoder.GetString(1563749162) + e.Message);
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,28 @@
+public sealed class NameValue
+{
+	public string Component
+	{
+		get
+		{
+			return this.component;
+		}
+	}
+
+	public string Value
+	{
+		get
+		{
+			return this.value;
+		}
+	}
+
+	public NameValue(string component, string value)
+	{
+		this.component = component;
+		this.value = value;
+	}
+
+	readonly string component;
+
+	readonly string value;
+}

@@ -1,0 +1,866 @@
+using DiskDetector;
+using DiskDetector.Models;
+using Microsoft.Win32;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Management;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+
+public static class SystemInfo
+{
+	private static string machineId;
+	private static string osDisplayName;
+	private static double osVersion;
+	private static string cpuName;
+	private static string cpuSpeed;
+	private static int cpuClockMhz;
+	private static int maxClockMhz;
+	private static int processorCount;
+	private static List<string> gpuNames;
+	private static List<string> gpuDriverVersions;
+	private static List<double> gpuMemorySizes;
+	private static string gpuName;
+	private static double gpuMemory;
+	private static int ramSize;
+	private static string ramDisplay;
+	private static string motherboardName;
+	private static string diskModel;
+	private static string diskSerial;
+	private static bool isDiskSsd;
+
+	public static Dictionary<string, string> Details;
+
+	static SystemInfo()
+	{
+		SystemInfo.gpuNames = new List<string>();
+		SystemInfo.gpuDriverVersions = new List<string>();
+		SystemInfo.gpuMemorySizes = new List<double>();
+		SystemInfo.Details = new Dictionary<string, string>();
+		try
+		{
+			SystemInfo.SetProcessorCount(Environment.ProcessorCount);
+			SystemInfo.SetMachineId(new ManagementObjectSearcher(StringDecoder.GetString(1563752488)).Get().OfType<ManagementObject>().Select((ManagementObject managementObject) => managementObject.GetPropertyValue("AdapterRAM")).First<object>().ToString());
+			SystemInfo.SetMachineId(SystemInfo.RemoveAmdBranding(SystemInfo.GetMachineId()));
+			SystemInfo.SetOsDisplayName(string.Concat(SystemInfo.GetOsVersion(), StringDecoder.GetString(1563752450), Registry.GetValue(StringDecoder.GetString(1563752570), StringDecoder.GetString(1563752624), string.Empty)).Trim());
+		}
+		catch
+		{
+			SystemInfo.SetMachineId("Unknown");
+		}
+		SystemInfo.SetOsVersion((double)Environment.OSVersion.Version.Major + (double)Environment.OSVersion.Version.Minor * 0.1);
+		try
+		{
+			ManagementObjectSearcher processorSearcher = new ManagementObjectSearcher(StringDecoder.GetString(1563752598));
+			foreach (ManagementObject processor in processorSearcher.Get())
+			{
+				SystemInfo.CpuName = SystemInfo.CleanCpuName(SystemInfo.RemoveCoreCountText(SystemInfo.RemoveBrackets(SystemInfo.RemoveAmdBranding(processor[StringDecoder.GetString(1563752690)].ToString())))).Trim();
+				SystemInfo.SetMaxClockMhz(int.Parse(processor[StringDecoder.GetString(1563752677)].ToString()));
+			}
+		}
+		catch
+		{
+			SystemInfo.CpuName = "Unknown";
+			SystemInfo.SetMaxClockMhz(0);
+		}
+		try
+		{
+			if (SystemInfo.GetOsVersion() >= 6.1)
+			{
+				LoadSpinner loadSpinner = new LoadSpinner();
+				Thread[] threads = new Thread[SystemInfo.GetProcessorCount()];
+				for (int i = 0; i < SystemInfo.GetProcessorCount(); i++)
+				{
+					threads[i] = new Thread(new ThreadStart(loadSpinner.SpinLoad));
+					threads[i].Start();
+					while (!threads[i].IsAlive)
+					{
+					}
+				}
+				Thread.Sleep(90);
+				SystemInfo.SetCpuClockMhz(SystemInfo.MeasureCpuClock());
+				loadSpinner.Stop();
+				for (int j = 0; j < SystemInfo.GetProcessorCount(); j++)
+				{
+					threads[j].Join();
+				}
+			}
+			else
+			{
+				SystemInfo.SetCpuClockMhz(SystemInfo.GetMaxClockMhz());
+			}
+			if (SystemInfo.GetCpuClockMhz().ToString().Length <= 3)
+			{
+				SystemInfo.SetCpuSpeed(SystemInfo.GetCpuClockMhz() + StringDecoder.GetString(1563752657));
+			}
+			else
+			{
+				SystemInfo.SetCpuSpeed(SystemInfo.FormatMhzAsGhz(SystemInfo.GetCpuClockMhz()) + StringDecoder.GetString(1563752651));
+			}
+		}
+		catch
+		{
+			SystemInfo.SetCpuClockMhz(SystemInfo.GetMaxClockMhz());
+			SystemInfo.SetCpuSpeed(SystemInfo.GetCpuClockMhz() + StringDecoder.GetString(1563752657));
+		}
+		if (SystemInfo.GetCpuClockMhz() < 0)
+		{
+			SystemInfo.SetCpuClockMhz(0);
+			SystemInfo.SetCpuSpeed(StringDecoder.GetString(1563752765));
+		}
+		try
+		{
+			ManagementObjectSearcher memorySearcher = new ManagementObjectSearcher(StringDecoder.GetString(1563752749));
+			foreach (ManagementObject memoryModule in memorySearcher.Get())
+			{
+				SystemInfo.RamSize += (int)Math.Round(double.Parse(memoryModule[StringDecoder.GetString(1563752710)].ToString()) / 1024.0 / 1024.0, 0);
+				int memoryType = int.Parse(memoryModule[StringDecoder.GetString(1563752821)].ToString());
+				if (memoryType == 0 && SystemInfo.GetOsVersion() > 6.3 && int.Parse(memoryModule[StringDecoder.GetString(1563752806)].ToString()) > 0)
+				{
+					memoryType = int.Parse(memoryModule[StringDecoder.GetString(1563752806)].ToString());
+				}
+				switch (memoryType)
+				{
+				case 20:
+					SystemInfo.SetMotherboardName(StringDecoder.GetString(1563752781));
+					break;
+				case 21:
+				case 22:
+					SystemInfo.SetMotherboardName(StringDecoder.GetString(1563752775));
+					break;
+				case 24:
+					SystemInfo.SetMotherboardName(StringDecoder.GetString(1563752890));
+					break;
+				case 26:
+					SystemInfo.SetMotherboardName(StringDecoder.GetString(1563752877));
+					break;
+				default:
+					SystemInfo.SetMotherboardName(string.Empty);
+					break;
+				}
+			}
+		}
+		catch
+		{
+			SystemInfo.RamSize = 0;
+			SystemInfo.SetMotherboardName(string.Empty);
+		}
+		if (SystemInfo.GetMotherboardName() == null)
+		{
+			SystemInfo.SetMotherboardName(string.Empty);
+		}
+		if (SystemInfo.RamSize == 0)
+		{
+			long totalMemory;
+			HardwareCounters.bui(out totalMemory);
+			SystemInfo.RamSize = (int)totalMemory / 1024;
+		}
+		if (SystemInfo.RamSize >= 958)
+		{
+			SystemInfo.SetRamDisplay(SystemInfo.FormatRamSize((double)SystemInfo.RamSize) + StringDecoder.GetString(1563752450));
+		}
+		else
+		{
+			SystemInfo.SetRamDisplay(SystemInfo.RamSize + StringDecoder.GetString(1563752450));
+		}
+		SystemInfo.SetRamDisplay(SystemInfo.GetRamDisplay() + SystemInfo.GetMotherboardName());
+		SystemInfo.SetRamDisplay(SystemInfo.GetRamDisplay().Trim());
+		try
+		{
+			ManagementObjectSearcher videoSearcher = new ManagementObjectSearcher(StringDecoder.GetString(1563752864));
+			int gpuCount = 0;
+			foreach (ManagementObject controller in videoSearcher.Get())
+			{
+				if (int.Parse(controller[StringDecoder.GetString(1563752954)].ToString()) == 3 || int.Parse(controller[StringDecoder.GetString(1563752954)].ToString()) > 12)
+				{
+					if (gpuCount < 4 && controller[StringDecoder.GetString(1563752933)] != null && int.Parse(controller[StringDecoder.GetString(1563752933)].ToString()) > 0)
+					{
+						SystemInfo.gpuNames.Add(SystemInfo.RemoveDdrSuffix(SystemInfo.RemoveAmdBranding(controller[StringDecoder.GetString(1563752690)].ToString())).Trim());
+						SystemInfo.gpuDriverVersions.Add(controller[StringDecoder.GetString(1563752911)].ToString());
+						if (controller[StringDecoder.GetString(1563753019)] != null)
+						{
+							SystemInfo.gpuMemorySizes.Add(double.Parse(controller[StringDecoder.GetString(1563753019)].ToString()) / 1048576.0);
+						}
+						else
+						{
+							SystemInfo.gpuMemorySizes.Add(0.0);
+						}
+						gpuCount++;
+					}
+				}
+			}
+			SystemInfo.SetGpuName(SystemInfo.PickPrimaryGpuName(SystemInfo.gpuNames));
+			if (SystemInfo.GetGpuName() == "Unknown" || SystemInfo.GetGpuName().Contains(StringDecoder.GetString(1563752996)))
+			{
+				ManagementObjectSearcher fallbackSearcher = new ManagementObjectSearcher(StringDecoder.GetString(1563752864));
+				List<ManagementObject> controllers = (from ManagementObject controller in fallbackSearcher.Get()
+				select controller).ToList<ManagementObject>();
+				if (controllers.Count == 1)
+				{
+					ManagementObject controller = ay.aiy<ManagementObject>(controllers);
+					SystemInfo.gpuNames.Add(SystemInfo.RemoveDdrSuffix(SystemInfo.RemoveAmdBranding(controller[StringDecoder.GetString(1563752690)].ToString())).Trim());
+					SystemInfo.gpuDriverVersions.Add(controller[StringDecoder.GetString(1563752911)].ToString());
+					if (controller[StringDecoder.GetString(1563753019)] != null)
+					{
+						SystemInfo.gpuMemorySizes.Add(double.Parse(controller[StringDecoder.GetString(1563753019)].ToString()) / 1048576.0);
+					}
+					else
+					{
+						SystemInfo.gpuMemorySizes.Add(0.0);
+					}
+				}
+				else
+				{
+					SystemInfo.gpuNames.Clear();
+					SystemInfo.gpuDriverVersions.Clear();
+					SystemInfo.gpuMemorySizes.Clear();
+					foreach (ManagementObject controller in controllers)
+					{
+						if (controller[StringDecoder.GetString(1563752690)].ToString() != SystemInfo.GetGpuName())
+						{
+							SystemInfo.gpuNames.Add(SystemInfo.RemoveDdrSuffix(SystemInfo.RemoveAmdBranding(controller[StringDecoder.GetString(1563752690)].ToString())).Trim());
+							SystemInfo.gpuDriverVersions.Add(controller[StringDecoder.GetString(1563752911)].ToString());
+							if (controller[StringDecoder.GetString(1563753019)] != null)
+							{
+								SystemInfo.gpuMemorySizes.Add(double.Parse(controller[StringDecoder.GetString(1563753019)].ToString()) / 1048576.0);
+							}
+							else
+							{
+								SystemInfo.gpuMemorySizes.Add(0.0);
+							}
+						}
+					}
+				}
+				SystemInfo.SetGpuName(SystemInfo.PickPrimaryGpuName(SystemInfo.gpuNames));
+			}
+		}
+		catch
+		{
+			SystemInfo.SetGpuName("Unknown");
+			SystemInfo.SetGpuMemory(0.0);
+		}
+		ManagementObject systemDisk = SystemInfo.DetectSystemDisk();
+		try
+		{
+			SystemInfo.SetDiskModel(systemDisk[StringDecoder.GetString(1563752980)].ToString().Trim());
+		}
+		catch
+		{
+			SystemInfo.SetDiskModel(string.Empty);
+		}
+		try
+		{
+			SystemInfo.SetDiskSerial(systemDisk[StringDecoder.GetString(1563752968)].ToString().Trim());
+		}
+		catch
+		{
+			SystemInfo.SetDiskSerial(string.Empty);
+		}
+		if (SystemInfo.gpuMemorySizes.Count > 0)
+		{
+			SystemInfo.Details.Add(StringDecoder.GetString(1563753083), SystemInfo.gpuMemorySizes[0].ToString());
+		}
+		if (SystemInfo.GetGpuName() != "Unknown" && !string.IsNullOrEmpty(SystemInfo.gpuDriverVersions[0]))
+		{
+			SystemInfo.Details.Add(StringDecoder.GetString(1563753070), SystemInfo.gpuDriverVersions[0]);
+		}
+		string powerPersonality = PowerInfo.GetPowerPersonality();
+		if (powerPersonality.Length > 0 && powerPersonality != "Unknown")
+		{
+			SystemInfo.Details.Add(StringDecoder.GetString(1563753054), powerPersonality);
+		}
+	}
+
+	public static string GetMachineId()
+	{
+		return SystemInfo.machineId;
+	}
+
+	private static void SetMachineId(string e)
+	{
+		SystemInfo.machineId = e;
+	}
+
+	public static string GetOsDisplayName()
+	{
+		return SystemInfo.osDisplayName;
+	}
+
+	private static void SetOsDisplayName(string e)
+	{
+		SystemInfo.osDisplayName = e;
+	}
+
+	public static double GetOsVersion()
+	{
+		return SystemInfo.osVersion;
+	}
+
+	private static void SetOsVersion(double e)
+	{
+		SystemInfo.osVersion = e;
+	}
+
+	public static string CpuName
+	{
+		get
+		{
+			return SystemInfo.cpuName;
+		}
+		private set
+		{
+			SystemInfo.cpuName = value;
+		}
+	}
+
+	public static string GetCpuSpeed()
+	{
+		return SystemInfo.cpuSpeed;
+	}
+
+	private static void SetCpuSpeed(string e)
+	{
+		SystemInfo.cpuSpeed = e;
+	}
+
+	public static int GetCpuClockMhz()
+	{
+		return SystemInfo.cpuClockMhz;
+	}
+
+	private static void SetCpuClockMhz(int e)
+	{
+		SystemInfo.cpuClockMhz = e;
+	}
+
+	private static int GetMaxClockMhz()
+	{
+		return SystemInfo.maxClockMhz;
+	}
+
+	private static void SetMaxClockMhz(int e)
+	{
+		SystemInfo.maxClockMhz = e;
+	}
+
+	public static int GetProcessorCount()
+	{
+		return SystemInfo.processorCount;
+	}
+
+	private static void SetProcessorCount(int e)
+	{
+		SystemInfo.processorCount = e;
+	}
+
+	public static string GetGpuName()
+	{
+		return SystemInfo.gpuName;
+	}
+
+	private static void SetGpuName(string e)
+	{
+		SystemInfo.gpuName = e;
+	}
+
+	public static double GetGpuMemory()
+	{
+		return SystemInfo.gpuMemory;
+	}
+
+	private static void SetGpuMemory(double e)
+	{
+		SystemInfo.gpuMemory = e;
+	}
+
+	public static int RamSize
+	{
+		get
+		{
+			return SystemInfo.ramSize;
+		}
+		private set
+		{
+			SystemInfo.ramSize = value;
+		}
+	}
+
+	public static string GetRamDisplay()
+	{
+		return SystemInfo.ramDisplay;
+	}
+
+	private static void SetRamDisplay(string e)
+	{
+		SystemInfo.ramDisplay = e;
+	}
+
+	public static string GetMotherboardName()
+	{
+		return SystemInfo.motherboardName;
+	}
+
+	private static void SetMotherboardName(string e)
+	{
+		SystemInfo.motherboardName = e;
+	}
+
+	public static string GetDiskModel()
+	{
+		return SystemInfo.diskModel;
+	}
+
+	private static void SetDiskModel(string e)
+	{
+		SystemInfo.diskModel = e;
+	}
+
+	public static string GetDiskSerial()
+	{
+		return SystemInfo.diskSerial;
+	}
+
+	private static void SetDiskSerial(string e)
+	{
+		SystemInfo.diskSerial = e;
+	}
+
+	public static bool IsDiskSsd()
+	{
+		return SystemInfo.isDiskSsd;
+	}
+
+	private static void SetDiskSsd(bool e)
+	{
+		SystemInfo.isDiskSsd = e;
+	}
+
+	public static string GetExecutableDirectory()
+	{
+		UriBuilder uriBuilder = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
+		return Path.GetDirectoryName(Uri.UnescapeDataString(uriBuilder.Path));
+	}
+
+	public static async Task<float> MeasureCpuUsageAsync()
+	{
+		List<PerformanceCounter> list = new List<PerformanceCounter>();
+		for (int i = 0; i < SystemInfo.GetProcessorCount(); i++)
+		{
+			PerformanceCounter performanceCounter = new PerformanceCounter("Processor Information", "% Processor Time", i.ToString());
+			performanceCounter.NextValue();
+			list.Add(performanceCounter);
+		}
+		await Task.Delay(1000);
+		float num = 0f;
+		foreach (PerformanceCounter performanceCounter2 in list)
+		{
+			num += performanceCounter2.NextValue();
+		}
+		return num / (float)SystemInfo.GetProcessorCount();
+	}
+
+	public static string PickPrimaryGpuName(List<string> names)
+	{
+		if (names.Count == 0)
+		{
+			return "Unknown";
+		}
+		if (names[0].ToLower().Contains("intel"))
+		{
+			if (NativeHardwareApi.IsAvailable())
+			{
+				GpuHandle[] array = new GpuHandle[64];
+				int num = 0;
+				NativeHardwareApi.getDeviceCount?.Invoke(array, out num);
+				List<string> deviceNames = new List<string>();
+				GpuHandle[] array2 = array;
+				int i = 0;
+				while (i < array2.Length)
+				{
+					GpuHandle gpuHandle = array2[i];
+					NativeHardwareApi.GetDeviceName(gpuHandle, out string item);
+					deviceNames.Add(item);
+					i++;
+				}
+				deviceNames = (from deviceName in deviceNames
+				where !string.IsNullOrWhiteSpace(deviceName)
+				select deviceName).ToList<string>();
+				if (num == 1 || deviceNames.Any((string deviceName) => deviceName != deviceNames[0]))
+				{
+					return names[0];
+				}
+				return string.Concat(new object[]
+				{
+					names[0],
+					" (",
+					deviceNames.Count
+				});
+			}
+			return names[0];
+		}
+		if (names[0].ToLower().Contains("amd") || names[0].ToLower().Contains("ati"))
+		{
+			if (names.Count == 1 || names.Any((string name) => name != names[0]))
+			{
+				return names[0];
+			}
+			return string.Concat(new object[]
+			{
+				names[0],
+				" (",
+				names.Count
+			});
+		}
+		return names[0];
+	}
+
+	private static ManagementObject DetectSystemDisk()
+	{
+		string text = Environment.GetFolderPath(Environment.SpecialFolder.System).Substring(0, 2);
+		try
+		{
+			DriveInfoExtended driveInfoExtended = Detector.DetectFixedDrive(text, QueryType.SeekPenalty, true);
+			SystemInfo.SetDiskSsd(driveInfoExtended.HardwareType == HardwareType.Ssd);
+			if (!string.IsNullOrEmpty(driveInfoExtended.DriveFormat))
+			{
+				SystemInfo.Details.Add("OS File System", driveInfoExtended.DriveFormat);
+			}
+		}
+		catch
+		{
+			SystemInfo.SetDiskSsd(false);
+		}
+		return SystemInfo.GetDiskDriveForVolume(text);
+	}
+
+	public static ManagementObject GetDiskDriveForVolume(string e)
+	{
+		try
+		{
+			using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("\r\n            ASSOCIATORS OF {Win32_LogicalDisk.DeviceID='" + e.Replace("\\", "\\\\").Replace("'", "\\'") + ":'} WHERE AssocClass = Win32_LogicalDiskToPartition\r\n       "))
+			{
+				foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+				{
+					foreach (ManagementObject managementObject2 in managementObject.GetRelated("Win32_DiskDrive"))
+					{
+						foreach (ManagementObject result in managementObject2.GetRelated("Win32_DiskPartition"))
+						{
+							return result;
+						}
+					}
+				}
+			}
+		}
+		catch
+		{
+			return null;
+		}
+		return null;
+	}
+
+	private static int MeasureCpuClock()
+	{
+		double num = 0.0;
+		double num2 = 0.0;
+		if (SystemInfo.GetOsVersion() >= 6.1)
+		{
+			if (SystemInfo.GetOsVersion() >= 6.3)
+			{
+				int num3 = 65536;
+				IntPtr intPtr = Marshal.AllocHGlobal(num3);
+				int num4 = 0;
+				HardwareCounters.buj(100, intPtr, num3, ref num4);
+				SystemInfo.BufferHeader bufferHeader = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr, typeof(SystemInfo.BufferHeader));
+				Thread.Sleep(10);
+				IntPtr intPtr2 = Marshal.AllocHGlobal(num3);
+				HardwareCounters.buj(100, intPtr2, num3, ref num4);
+				SystemInfo.BufferHeader bufferHeader2 = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr2, typeof(SystemInfo.BufferHeader));
+				SystemInfo.CounterBlock[] array = new SystemInfo.CounterBlock[SystemInfo.GetProcessorCount()];
+				for (int i = 0; i < array.Length; i++)
+				{
+					array[i].Entries = new SystemInfo.CounterEntry[2];
+				}
+				for (int j = 0; j < SystemInfo.GetProcessorCount(); j++)
+				{
+					SystemInfo.CounterBlock counterBlock = (SystemInfo.CounterBlock)Marshal.PtrToStructure(new IntPtr(intPtr2.ToInt64() + (long)bufferHeader2.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CounterBlock)) * j)), typeof(SystemInfo.CounterBlock));
+					if (counterBlock.EntryCount != 2u)
+					{
+						return SystemInfo.GetMaxClockMhz();
+					}
+					for (int k = 0; k < (int)counterBlock.EntryCount; k++)
+					{
+						array[j].Entries[k] = counterBlock.Entries[k];
+					}
+				}
+				for (int l = 0; l < SystemInfo.GetProcessorCount(); l++)
+				{
+					SystemInfo.CounterBlock counterBlock2 = (SystemInfo.CounterBlock)Marshal.PtrToStructure(new IntPtr(intPtr.ToInt64() + (long)bufferHeader.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CounterBlock)) * l)), typeof(SystemInfo.CounterBlock));
+					if (counterBlock2.EntryCount != 2u)
+					{
+						return SystemInfo.GetMaxClockMhz();
+					}
+					for (int m = 0; m < (int)counterBlock2.EntryCount; m++)
+					{
+						array[l].Entries[m].Counter.Combined -= counterBlock2.Entries[m].Counter.Combined;
+					}
+				}
+				for (int n = 0; n < SystemInfo.GetProcessorCount(); n++)
+				{
+					for (int num5 = 0; num5 < 2; num5++)
+					{
+						num += array[n].Entries[num5].Counter.Combined;
+						num2 += array[n].Entries[num5].Counter.Combined * (long)array[n].Entries[num5].Weight;
+					}
+				}
+				Marshal.FreeHGlobal(intPtr2);
+				Marshal.FreeHGlobal(intPtr);
+			}
+			else
+			{
+				int num6 = 65536;
+				IntPtr intPtr3 = Marshal.AllocHGlobal(num6);
+				int num7 = 0;
+				HardwareCounters.buj(100, intPtr3, num6, ref num7);
+				SystemInfo.BufferHeader bufferHeader3 = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr3, typeof(SystemInfo.BufferHeader));
+				Thread.Sleep(10);
+				IntPtr intPtr4 = Marshal.AllocHGlobal(num6);
+				HardwareCounters.buj(100, intPtr4, num6, ref num7);
+				SystemInfo.BufferHeader bufferHeader4 = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr4, typeof(SystemInfo.BufferHeader));
+				SystemInfo.CpuInfoBlock[] array2 = new SystemInfo.CpuInfoBlock[SystemInfo.GetProcessorCount()];
+				for (int num8 = 0; num8 < array2.Length; num8++)
+				{
+					array2[num8].Entries = new SystemInfo.CounterValue[2];
+				}
+				for (int num9 = 0; num9 < SystemInfo.GetProcessorCount(); num9++)
+				{
+					SystemInfo.CpuInfoBlock cpuInfoBlock = (SystemInfo.CpuInfoBlock)Marshal.PtrToStructure(new IntPtr(intPtr4.ToInt64() + (long)bufferHeader4.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CpuInfoBlock)) * num9)), typeof(SystemInfo.CpuInfoBlock));
+					if (cpuInfoBlock.EntryCount != 2u)
+					{
+						return SystemInfo.GetMaxClockMhz();
+					}
+					for (int num10 = 0; num10 < (int)cpuInfoBlock.EntryCount; num10++)
+					{
+						array2[num9].Entries[num10] = cpuInfoBlock.Entries[num10];
+					}
+				}
+				for (int num11 = 0; num11 < SystemInfo.GetProcessorCount(); num11++)
+				{
+					SystemInfo.CpuInfoBlock cpuInfoBlock2 = (SystemInfo.CpuInfoBlock)Marshal.PtrToStructure(new IntPtr(intPtr3.ToInt64() + (long)bufferHeader3.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CpuInfoBlock)) * num11)), typeof(SystemInfo.CpuInfoBlock));
+					if (cpuInfoBlock2.EntryCount != 2u)
+					{
+						return SystemInfo.GetMaxClockMhz();
+					}
+					for (int num12 = 0; num12 < (int)cpuInfoBlock2.EntryCount; num12++)
+					{
+						array2[num11].Entries[num12].Value -= cpuInfoBlock2.Entries[num12].Value;
+					}
+				}
+				for (int num13 = 0; num13 < SystemInfo.GetProcessorCount(); num13++)
+				{
+					for (int num14 = 0; num14 < 2; num14++)
+					{
+						num += array2[num13].Entries[num14].Value;
+						num2 += array2[num13].Entries[num14].Value * (long)array2[num13].Entries[num14].Multiplier;
+					}
+				}
+				Marshal.FreeHGlobal(intPtr4);
+				Marshal.FreeHGlobal(intPtr3);
+			}
+		}
+		if (num > 0.0)
+		{
+			num2 /= num;
+			num2 /= 100.0;
+		}
+		else
+		{
+			num2 = 1.0;
+		}
+		return (int)((double)SystemInfo.GetMaxClockMhz() * num2);
+	}
+
+	private static string CleanCpuName(string e)
+	{
+		return Regex.Replace(e.Replace("- Prozessor", ""), "(\\([^\\)]*\\))", " ", RegexOptions.IgnoreCase);
+	}
+
+	private static string RemoveBrackets(string e)
+	{
+		e = Regex.Replace(e, "\\(.*?\\)", string.Empty, RegexOptions.IgnoreCase);
+		return Regex.Replace(e, "\\[.*?\\]", string.Empty, RegexOptions.IgnoreCase);
+	}
+
+	private static string RemoveDdrSuffix(string e)
+	{
+		return Regex.Replace(e, "ddr(2|3)", string.Empty, RegexOptions.IgnoreCase);
+	}
+
+	private static string RemoveAmdBranding(string e)
+	{
+		string text = e;
+		int num = 0;
+		string[] array = new string[]
+		{
+			"AMD",
+			StringDecoder.GetString(1563753448),
+			StringDecoder.GetString(1563753443),
+			StringDecoder.GetString(1563753435),
+			StringDecoder.GetString(1563753421),
+			StringDecoder.GetString(1563753408),
+			StringDecoder.GetString(1563753528),
+			StringDecoder.GetString(1563753520),
+			StringDecoder.GetString(1563753512),
+			StringDecoder.GetString(1563753504),
+			StringDecoder.GetString(1563753496),
+			StringDecoder.GetString(1563753488),
+			StringDecoder.GetString(1563753480),
+			StringDecoder.GetString(1563753472),
+			StringDecoder.GetString(1563753592),
+			StringDecoder.GetString(1563753584),
+			StringDecoder.GetString(1563739682),
+			StringDecoder.GetString(1563753576),
+			StringDecoder.GetString(1563753568),
+			StringDecoder.GetString(1563753560),
+			StringDecoder.GetString(1563753552),
+			StringDecoder.GetString(1563744312),
+			StringDecoder.GetString(1563744304),
+			StringDecoder.GetString(1563753544),
+			StringDecoder.GetString(1563753536),
+			StringDecoder.GetString(1563753656),
+			StringDecoder.GetString(1563753648),
+			StringDecoder.GetString(1563753640),
+			StringDecoder.GetString(1563753632),
+			StringDecoder.GetString(1563753624),
+			StringDecoder.GetString(1563753616),
+			StringDecoder.GetString(1563753608),
+			StringDecoder.GetString(1563753601),
+			StringDecoder.GetString(1563753716)
+		};
+		for (int i = 0; i < array.Length; i++)
+		{
+			while (num != 33)
+			{
+				e = text.Replace(array[i], string.Empty);
+				num++;
+				text = e;
+			}
+			num = 0;
+		}
+		return text.Trim();
+	}
+
+	private static string RemoveCoreCountText(string e)
+	{
+		string text = e;
+		int num = 0;
+		string[] array = new string[]
+		{
+			"AMD",
+			"Dual-Core",
+			"A-Series",
+			"Six-Core",
+			"Quad-Core",
+			"Eight-Core",
+			"Duo Processor",
+			"Dual Core Processor",
+			"Quad-Core Processor",
+			"Hexa-Core Processor",
+			"Six-Core Processor",
+			"Dual-Core Processor",
+			"8-Core Processor",
+			"4-Core Processor",
+			"2-Core Processor",
+			"Six-Core Processor",
+			"Quad-Core Processor"
+		};
+		for (int i = 0; i < array.Length; i++)
+		{
+			while (num < 14)
+			{
+				e = text.Replace(array[i], string.Empty);
+				num++;
+				text = e;
+			}
+			num = 0;
+		}
+		return text.Trim();
+	}
+
+	public static string FormatMhzAsGhz(int e)
+	{
+		return Math.Round((double)e / 1000.0, 2).ToString();
+	}
+
+	public static string FormatRamSize(double e)
+	{
+		if (e < 1024.0)
+		{
+			return e.ToString() + "MB";
+		}
+		if (e > 16384.0)
+		{
+			return Math.Ceiling(e / 1024.0).ToString() + "GB";
+		}
+		return Math.Round(e / 1024.0 * 2.0 / 2.0) + "GB";
+	}
+
+	private struct BufferHeader
+	{
+		public uint HeaderSize;
+
+		public uint DataOffset;
+	}
+
+	private struct CpuInfoBlock
+	{
+		public uint Status;
+
+		public uint EntryCount;
+
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+		public SystemInfo.CounterValue[] Entries;
+	}
+
+	[StructLayout(LayoutKind.Explicit, Size = 8)]
+	private struct CounterUnion
+	{
+		[FieldOffset(0)]
+		public long Combined;
+
+		[FieldOffset(0)]
+		public uint LowPart;
+
+		[FieldOffset(4)]
+		public int HighPart;
+	}
+
+	private struct CounterEntry
+	{
+		public SystemInfo.CounterUnion Counter;
+
+		public uint Weight;
+	}
+
+	private struct CounterBlock
+	{
+		public uint Flags;
+
+		public uint EntryCount;
+
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+		public SystemInfo.CounterEntry[] Entries;
+	}
+
+	private struct CounterValue
+	{
+		public long Value;
+
+		public uint Multiplier;
+	}
+}
