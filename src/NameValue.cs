@@ -1,4 +1,4 @@
-public sealed class NameValue
+public sealed class ComponentValuePair
 {
 	public string Component
 	{
@@ -16,7 +16,7 @@ public sealed class NameValue
 		}
 	}
 
-	public NameValue(string component, string value)
+	public ComponentValuePair(string component, string value)
 	{
 		this.component = component;
 		this.value = value;

@@ -418,7 +418,7 @@ internal interface IRunnableProvider
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
-internal struct ProcessorInfoBlock
+internal struct FanSpeedInfo
 {
     public uint ProcessorCount;
     public uint Flags;
@@ -454,15 +454,15 @@ internal struct ProcessorPowerInfo
 internal struct GpuSensorData
 {
     public int First;
-    public int Second;
+    public int iTemperature;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
 internal struct GpuCounterInfo
 {
-    public uint Version;
+    public uint version;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 33)]
-    public uint[] Data;
+    public uint[] utilization;
 }
 
 internal struct GpuHandle
@@ -471,7 +471,7 @@ internal struct GpuHandle
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
-internal struct ExtendedSettingsBuffer
+internal struct GpuPerformanceInfo
 {
     public uint Version;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 288)]
@@ -611,12 +611,12 @@ internal struct ProcessorRecord
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
 internal struct GpuLoadEntry
 {
-    public bool IsActive;
-    public int Level;
+    public bool bIsPresent;
+    public int percentage;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
-internal struct ProcessorGroupInfo
+internal struct BatteryInfo
 {
     public uint Count;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
@@ -629,21 +629,21 @@ internal struct GpuTemperatureEntry
     public ThermalZone Header;
     public uint Flags;
     public uint Minimum;
-    public uint Maximum;
+    public uint currentTemp;
     public ThermalLimit Limit;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
 internal struct GpuTemperatureInfo
 {
-    public uint Version;
-    public uint Count;
+    public uint version;
+    public uint count;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-    public GpuTemperatureEntry[] Entries;
+    public GpuTemperatureEntry[] sensor;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
-internal struct ProcessorTable
+internal struct VoltageInfo
 {
     public uint Count;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 20)]
@@ -653,22 +653,22 @@ internal struct ProcessorTable
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
 internal struct GpuUsageInfo
 {
-    public uint Count;
+    public uint version;
     public uint Flags;
     [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
-    public GpuLoadEntry[] States;
+    public GpuLoadEntry[] utilization;
 }
 
 internal struct DisplayDevice
 {
     public int Size;
-    public int Version;
+    public int iAdapterIndex;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
-    public string DeviceName;
+    public string strUDID;
     public int Left;
     public int Top;
     public int Right;
-    public int Bottom;
+    public int iVendorID;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
     public string Description;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
@@ -685,7 +685,7 @@ internal struct DisplayDevice
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
-internal struct DeviceIdentity
+internal struct ThermalInfo
 {
     public uint Size;
     public uint Version;

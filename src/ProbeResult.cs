@@ -1,0 +1,20 @@
+/// <summary>
+///     What one engine run answered: the value (or the write value of a pair), the read value and the engine's message.
+/// </summary>
+public sealed class ProbeResult
+{
+    public ulong sizeValue;
+
+    public ulong timestampValue;
+
+    public string message;
+
+    public ProbeResult()
+    {
+    }
+
+    public ProbeResult(string message)
+    {
+        this.message = message;
+    }
+}

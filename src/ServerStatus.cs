@@ -1,0 +1,7 @@
+public enum ServerStatus
+{
+    Valid,
+    PaymentRequired,
+    Unauthorized,
+    Error
+}
