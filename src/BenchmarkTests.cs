@@ -14,7 +14,7 @@ internal static class EngineTool
     }
 }
 
-public static class ServerRequests
+public class ServerRequests
 {
     public static readonly string defaultHeader = "CPU";
 
@@ -87,7 +87,7 @@ public static class ServerRequests
     }
 }
 
-public static class ProbeResources
+public class ProbeResources
 {
     public static readonly string probeTitle = "RAM";
 
@@ -108,7 +108,7 @@ public static class ProbeResources
     }
 }
 
-public static class UpdateResources
+public class UpdateResources
 {
     public static readonly string updateTitle = "GPU";
 
@@ -145,7 +145,7 @@ public static class UpdateResources
     }
 }
 
-public static class StoragePaths
+public class StoragePaths
 {
     public static readonly string titleText = "Disk";
 

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Renvato.Properties;
+using Settings = Renvato.Properties.Settings;
 using OxyPlot;
 using OxyPlot.Series;
 using System.IO.MemoryMappedFiles;

@@ -2,7 +2,7 @@ using LiteDB;
 using Microsoft.Win32.SafeHandles;
 using Renvato.Info;
 using Renvato.Model.Pro;
-using Renvato.Properties;
+using Settings = Renvato.Properties.Settings;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;

@@ -56,9 +56,9 @@ namespace App
             {
                 (previousPage as SchedulePage)?.RefreshSchedule();
             }
-            if (previousPage.GetType() == typeof(SummaryPage))
+            if (previousPage.GetType() == typeof(BatteryPage))
             {
-                (previousPage as SummaryPage)?.RefreshSummary();
+                (previousPage as BatteryPage)?.RefreshSummary();
             }
         }
     }

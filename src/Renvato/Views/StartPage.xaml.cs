@@ -78,7 +78,7 @@ namespace Renvato.Views
 
         private void ThirdNavButton_Click(object sender, RoutedEventArgs e)
         {
-            var page = new SummaryPage();
+            var page = new BatteryPage();
 
             if (!Service())
             {

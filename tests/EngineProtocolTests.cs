@@ -1,0 +1,54 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
+using Xunit;
+
+public class EngineProtocolTests
+{
+    // The key rule of RemoteCallClient.RunToolAsync: base64 of the first 32 characters of ReadText(seed + version).
+    private static string Key(string seed, string version)
+    {
+        return Convert.ToBase64String(Encoding.UTF8.GetBytes(RemoteCallClient.ReadText(seed + version).Substring(0, 32)));
+    }
+
+    private static string Encrypt(string text, string key)
+    {
+        using (var aes = Aes.Create())
+        {
+            aes.Key = Convert.FromBase64String(key);
+            aes.GenerateIV();
+            using (var encryptor = aes.CreateEncryptor())
+            {
+                var plain = Encoding.UTF8.GetBytes(text);
+                var cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
+                var data = new byte[16 + cipher.Length];
+                aes.IV.CopyTo(data, 0);
+                cipher.CopyTo(data, 16);
+                return Convert.ToBase64String(data);
+            }
+        }
+    }
+
+    [Fact]
+    public void APayloadEncryptedWithTheRunsKeyDecryptsAndOnlyItsTokenIsAccepted()
+    {
+        var seed = Guid.NewGuid().ToString();
+        var payload = Encrypt("1234|5678|" + StringDecoder.GetString(1563753632), Key(seed, "3.0"));
+
+        Assert.Equal("1234|5678|" + StringDecoder.GetString(1563753632), RemoteCallClient.DecryptPayload(payload, Key(seed, "3.0"), 256));
+        Assert.Equal(RemoteCallClient.BuildToken(payload, seed), RemoteCallClient.BuildToken(payload, seed));
+        Assert.NotEqual(RemoteCallClient.BuildToken(payload, seed), RemoteCallClient.BuildToken(payload, Guid.NewGuid().ToString()));
+        Assert.NotEqual(RemoteCallClient.BuildToken(payload, seed), RemoteCallClient.BuildToken(Encrypt("1", Key(seed, "3.0")), seed));
+        Assert.ThrowsAny<CryptographicException>(() => RemoteCallClient.DecryptPayload(payload, Key(seed, "3.5"), 256));
+    }
+
+    [Fact]
+    public async Task AFloatRunThroughTheEngineGivesItsScore()
+    {
+        var result = await new ServerRequests.RankReportRequest(Guid.NewGuid().ToString(), 1).RequestAsync();
+
+        Assert.True(result.sizeValue > 0);
+        Assert.False(string.IsNullOrEmpty(result.message));
+    }
+}
