@@ -1,4 +1,9 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using RunProcessAsTask;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
@@ -43,12 +48,18 @@ public class EngineProtocolTests
         Assert.ThrowsAny<CryptographicException>(() => RemoteCallClient.DecryptPayload(payload, Key(seed, "3.5"), 256));
     }
 
+    // RunToolAsync names WPF types and can't run under Mono: the engine is run as it runs it, and its line read the same way.
     [Fact]
-    public async Task AFloatRunThroughTheEngineGivesItsScore()
+    public async Task TheEngineAnswersAFloatRunInTheProtocolTheAppReads()
     {
-        var result = await new ServerRequests.RankReportRequest(Guid.NewGuid().ToString(), 1).RequestAsync();
+        var seed = Guid.NewGuid().ToString();
+        var info = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RenvatoEngine.exe"), "float " + seed + " WinCinebenchR15-United_States 1") { CreateNoWindow = true };
 
-        Assert.True(result.sizeValue > 0);
-        Assert.False(string.IsNullOrEmpty(result.message));
+        var output = await ProcessEx.RunAsync(info, new CancellationTokenSource(TimeSpan.FromMinutes(1)).Token);
+        var fields = output.StandardOutput.Single(e => e.StartsWith(StringDecoder.GetString(1563748721))).Substring(6).Split('|');
+
+        Assert.Equal(RemoteCallClient.BuildToken(fields[0], seed), fields[2]);
+        Assert.True(ulong.Parse(RemoteCallClient.DecryptPayload(fields[0], Key(seed, "3.0"), 256)) > 0);
+        Assert.False(string.IsNullOrEmpty(fields[1]));
     }
 }
