@@ -109,4 +109,21 @@ public class BenchmarkHistoryTests : IDisposable
         Assert.Equal(new[] { 2L }, BenchmarkHistory.GetScheduleForTimeSpan(now.AddDays(-7)).Select(e => e.IntResult));
         Assert.Equal(2, BenchmarkHistory.GetScheduleForTimeSpan(now.AddDays(-900)).Count);
     }
+
+    [Fact]
+    public void TheBatterySummaryShowsTheLatestCapacityOfTheDesign()
+    {
+        var now = DateTime.Now;
+        Record("battery",
+            new Battery { Date = now.AddDays(-1), FullChargeCapacity = 40000, DesignCapacity = 50000 },
+            new Battery { Date = now.AddDays(-30), FullChargeCapacity = 50000, DesignCapacity = 50000 });
+        var summary = new BatteryViewModel();
+
+        summary.LoadBatteryData();
+        summary.RefreshCapacity();
+
+        Assert.Equal(2, summary.Batteries.Count);
+        Assert.Equal("80%", summary.Capacity);
+        Assert.True(summary.BatteryHistoryButtonEnabled);
+    }
 }
