@@ -54,7 +54,7 @@ public static class AssemblyResolver
 				{
 					return null;
 				}
-				e = new AssemblyName(e.FullName.Replace(string.Format(",{0},", e.CultureInfo.Name), string.Format(",{0},", name2)));
+				e = new AssemblyName(e.FullName.Replace(string.Format("Culture={0}", e.CultureInfo.Name), string.Format("Culture={0}", name2)));
 			}
 			return assembly;
 		}

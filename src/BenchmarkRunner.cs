@@ -277,10 +277,16 @@ public sealed class BenchmarkRunner
             }
 
             var profile_request = new ServerRequests.ProfileReportRequest(GetRunId());
-            UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, seconds - 20, 2, steps);
+            UpdateProgress(profile_request.headerText, ServerRequests.defaultHeader, seconds - 20, 2, steps);
             _ResultStore = await profile_request.RequestAsync();
             SetHashScore(_ResultStore.sizeValue);
             SetHashLog(_ResultStore.message);
+
+            if (_progressDialogController.IsCanceled)
+            {
+                await CloseProgressAsync(true);
+                return;
+            }
 
             var probe_loader = new ProbeResources.ProbeLoader(GetRunId());
             UpdateProgress(probe_loader.loadingText, ProbeResources.probeTitle, seconds - 30, 3, steps);
@@ -355,78 +361,86 @@ public sealed class BenchmarkRunner
     {
         await PrepareAsync(false);
 
-        switch (_Types[typeof(T)])
+        try
         {
-            case 0:
-                var score_request = new ServerRequests.ScoreReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
-                UpdateProgress(score_request.headerText, ServerRequests.defaultHeader, 30, 1, 2);
-                _ResultStore = await score_request.RequestAsync();
-                SetIntegerScore(_ResultStore.sizeValue);
+            switch (_Types[typeof(T)])
+            {
+                case 0:
+                    var score_request = new ServerRequests.ScoreReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
+                    UpdateProgress(score_request.headerText, ServerRequests.defaultHeader, 30, 1, 2);
+                    _ResultStore = await score_request.RequestAsync();
+                    SetIntegerScore(_ResultStore.sizeValue);
 
-                _ResultStore = await new ServerRequests.ScoreReportRequest(GetRunId(), 1).RequestAsync();
-                if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
-                {
-                    SetIntegerScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
-                }
+                    _ResultStore = await new ServerRequests.ScoreReportRequest(GetRunId(), 1).RequestAsync();
+                    if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+                    {
+                        SetIntegerScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
+                    }
 
-                var rank_request = new ServerRequests.RankReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
-                UpdateProgress(rank_request.headerText, ServerRequests.defaultHeader, 30, 1, 2);
-                _ResultStore = await rank_request.RequestAsync();
-                SetFloatScore(_ResultStore.sizeValue);
+                    var rank_request = new ServerRequests.RankReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
+                    UpdateProgress(rank_request.headerText, ServerRequests.defaultHeader, 30, 1, 2);
+                    _ResultStore = await rank_request.RequestAsync();
+                    SetFloatScore(_ResultStore.sizeValue);
 
-                _ResultStore = await new ServerRequests.RankReportRequest(GetRunId(), 1).RequestAsync();
-                if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
-                {
-                    SetFloatScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
-                }
+                    _ResultStore = await new ServerRequests.RankReportRequest(GetRunId(), 1).RequestAsync();
+                    if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+                    {
+                        SetFloatScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
+                    }
 
-                var user_request = new ServerRequests.UserReportRequest(GetRunId());
-                UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, 10, 2, 2);
-                _ResultStore = await user_request.RequestAsync();
-                SetDoubleScore(_ResultStore.sizeValue);
+                    var user_request = new ServerRequests.UserReportRequest(GetRunId());
+                    UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, 10, 2, 2);
+                    _ResultStore = await user_request.RequestAsync();
+                    SetDoubleScore(_ResultStore.sizeValue);
 
-                await CloseProgressAsync(false);
+                    await CloseProgressAsync(false);
 
-                await ShowResultAsync(ServerRequests.defaultHeader, ValueLookup.QueryUlong3(GetIntegerScore(), GetFloatScore(), GetDoubleScore()), SystemInfo.CpuName);
-                break;
-            case 1:
-                var probe_loader = new ProbeResources.ProbeLoader(GetRunId());
-                UpdateProgress(probe_loader.loadingText, ProbeResources.probeTitle, 30, 1, 1);
-                _ResultStore = await probe_loader.FetchAsync();
-                SetMemoryScore(_ResultStore.sizeValue);
+                    await ShowResultAsync(ServerRequests.defaultHeader, ValueLookup.QueryUlong3(GetIntegerScore(), GetFloatScore(), GetDoubleScore()), SystemInfo.CpuName);
+                    break;
+                case 1:
+                    var probe_loader = new ProbeResources.ProbeLoader(GetRunId());
+                    UpdateProgress(probe_loader.loadingText, ProbeResources.probeTitle, 30, 1, 1);
+                    _ResultStore = await probe_loader.FetchAsync();
+                    SetMemoryScore(_ResultStore.sizeValue);
 
-                await CloseProgressAsync(false);
+                    await CloseProgressAsync(false);
 
-                await ShowResultAsync(ProbeResources.probeTitle, ValueLookup.QueryUlongInt(GetMemoryScore(), SystemInfo.RamSize), string.Format(StringDecoder.GetString(1563749270), GetMemoryScore(), SystemInfo.GetRamDisplay()));
-                break;
-            case 2:
-                var hash_checker = new UpdateResources.HashChecker(GetRunId());
-                UpdateProgress(hash_checker.checkingText, UpdateResources.updateTitle, 30, 1, 2);
-                _ResultStore = await hash_checker.CheckAsync();
-                SetCryptoScore(_ResultStore.sizeValue);
+                    await ShowResultAsync(ProbeResources.probeTitle, ValueLookup.QueryUlongInt(GetMemoryScore(), SystemInfo.RamSize), string.Format(StringDecoder.GetString(1563749270), GetMemoryScore(), SystemInfo.GetRamDisplay()));
+                    break;
+                case 2:
+                    var hash_checker = new UpdateResources.HashChecker(GetRunId());
+                    UpdateProgress(hash_checker.checkingText, UpdateResources.updateTitle, 30, 1, 2);
+                    _ResultStore = await hash_checker.CheckAsync();
+                    SetCryptoScore(_ResultStore.sizeValue);
 
-                var downloader = new UpdateResources.Downloader(GetRunId());
-                UpdateProgress(downloader.downloadingText, UpdateResources.updateTitle, 5, 2, 2);
-                _ResultStore = await downloader.DownloadAsync();
-                ComputeResult = _ResultStore.sizeValue;
+                    var downloader = new UpdateResources.Downloader(GetRunId());
+                    UpdateProgress(downloader.downloadingText, UpdateResources.updateTitle, 5, 2, 2);
+                    _ResultStore = await downloader.DownloadAsync();
+                    ComputeResult = _ResultStore.sizeValue;
 
-                await CloseProgressAsync(false);
+                    await CloseProgressAsync(false);
 
-                await ShowResultAsync(UpdateResources.updateTitle, ValueLookup.QueryUlong2(GetCryptoScore(), ComputeResult), string.Format(StringDecoder.GetString(1563749251), GetCryptoScore(), ComputeResult, SystemInfo.GetGpuName()));
-                break;
-            case 3:
-                var report_uploader = new StoragePaths.ReportUploader(GetRunId());
-                UpdateProgress(report_uploader.headerText, StoragePaths.titleText, 15, 1, 1);
-                _ResultStore = await report_uploader.UploadAsync(argument?.ToString());
-                WriteResult = _ResultStore.sizeValue;
-                ReadResult = _ResultStore.timestampValue;
+                    await ShowResultAsync(UpdateResources.updateTitle, ValueLookup.QueryUlong2(GetCryptoScore(), ComputeResult), string.Format(StringDecoder.GetString(1563749251), GetCryptoScore(), ComputeResult, SystemInfo.GetGpuName()));
+                    break;
+                case 3:
+                    var report_uploader = new StoragePaths.ReportUploader(GetRunId());
+                    UpdateProgress(report_uploader.headerText, StoragePaths.titleText, 15, 1, 1);
+                    _ResultStore = await report_uploader.UploadAsync(argument?.ToString());
+                    WriteResult = _ResultStore.sizeValue;
+                    ReadResult = _ResultStore.timestampValue;
 
-                await CloseProgressAsync(false);
+                    await CloseProgressAsync(false);
 
-                string drive_name = SystemInfo.GetDiskDriveForVolume(argument?.ToString().Substring(0, 2))[StringDecoder.GetString(1563752980)].ToString().Trim();
+                    string drive_name = SystemInfo.GetDiskDriveForVolume(argument?.ToString().Substring(0, 2))[StringDecoder.GetString(1563752980)].ToString().Trim();
 
-                await ShowResultAsync(StoragePaths.titleText, ValueLookup.QueryUlongPair(WriteResult, ReadResult), string.Format(StringDecoder.GetString(1563749325), drive_name, WriteResult, ReadResult));
-                break;
+                    await ShowResultAsync(StoragePaths.titleText, ValueLookup.QueryUlongPair(WriteResult, ReadResult), string.Format(StringDecoder.GetString(1563749325), drive_name, WriteResult, ReadResult));
+                    break;
+            }
+        }
+        catch (Exception e)
+        {
+            await CloseProgressAsync(false);
+            MessageBox.Show(StringDecoder.GetString(1563749124) + e.Message + StringDecoder.GetString(1563739876) + e.InnerException);
         }
 
         _MainWindowViewModel.AirspaceShow = true;
@@ -479,6 +493,7 @@ public sealed class BenchmarkRunner
         if (show_message)
         {
             await _MainWindowViewModel.DialogCoordinator.ShowMessageAsync(_MainWindowViewModel, (string)Application.Current.FindResource(StringDecoder.GetString(1563749099)), string.Empty, MessageDialogStyle.Affirmative, null);
+            _MainWindowViewModel.AirspaceShow = true;
         }
     }
 
@@ -541,6 +556,7 @@ public sealed class BenchmarkRunner
         }
         catch (Exception e)
         {
+            Application.Current.MainWindow.Cursor = Cursors.Arrow;
             Console.WriteLine(StringDecoder.GetString(1563749162) + e.Message);
         }
     }

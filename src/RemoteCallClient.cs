@@ -92,6 +92,7 @@ internal static partial class RemoteCallClient
         }
         catch
         {
+            cancellationTokenSource.Dispose();
             MessageBox.Show((string)Application.Current.FindResource(StringDecoder.GetString(1563752161)), (string)Application.Current.FindResource(StringDecoder.GetString(1563739694)), MessageBoxButton.OK, MessageBoxImage.Hand);
             return new ProbeResult();
         }

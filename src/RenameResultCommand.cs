@@ -60,7 +60,7 @@ public sealed class RenameResultCommand : ICommand
 
         window.DataStore.UpdateResult(dbResult.Id, dbResult);
         var selectesTab =
-            (ResultItem)window.Tabs.FirstOrDefault(e => e is ResultItem);
+            (ResultItem)window.Tabs.FirstOrDefault(e => e is ResultItem item && item.Result == resultToRename);
 
         if (selectesTab != null)
         {

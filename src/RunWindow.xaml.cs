@@ -147,10 +147,16 @@ public sealed class BenchmarkRunner
             }
 
             var test3 = new Hash2Test(_UserResult.TestGuid);
-            _PopulateDialogTexts(test2.Name, test3.GroupName, delayTime - 20, 2, benchCount);
+            _PopulateDialogTexts(test3.Name, test3.GroupName, delayTime - 20, 2, benchCount);
             _TestReturn = await test3.Run().ConfigureAwait(true);
             _UserResult.Hash2Result = _TestReturn.Return1;
             _UserResult.Hash2Hmac = _TestReturn.Hmac;
+
+            if (_ProgressDialogController.IsCanceled)
+            {
+                await _CloseDialog(true).ConfigureAwait(true);
+                return;
+            }
 
             var test4 = new RamSpeedTest(_UserResult.TestGuid);
             _PopulateDialogTexts(test4.Name, test4.GroupName, delayTime - 30, 3, benchCount);
@@ -427,6 +433,7 @@ public sealed class BenchmarkRunner
         }
         catch
         {
+            ((System.Windows.FrameworkElement)System.Windows.Application.Current.MainWindow).Cursor = System.Windows.Input.Cursors.Arrow;
             Console.WriteLine(@"CPU Load Error");
         }
     }

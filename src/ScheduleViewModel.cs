@@ -121,8 +121,11 @@ public sealed class ScheduleViewModel : INotifyPropertyChanged
     /// </summary>
     public void ReadSharedSettings()
     {
-        var file = MemoryMappedFile.OpenExisting(StringDecoder.GetString(1563749906));
-        _accessor = file.CreateViewAccessor();
+        _accessor?.Dispose();
+        using (var file = MemoryMappedFile.OpenExisting(StringDecoder.GetString(1563749906)))
+        {
+            _accessor = file.CreateViewAccessor();
+        }
         if (!BenchmarkHistory.IsInitialized())
         {
             var buffer = new byte[_accessor.ReadUInt16(54L)];

@@ -48,7 +48,7 @@ public static class SystemInfo
 			SystemInfo.SetProcessorCount(Environment.ProcessorCount);
 			SystemInfo.SetMachineId(new ManagementObjectSearcher(StringDecoder.GetString(1563752488)).Get().OfType<ManagementObject>().Select((ManagementObject managementObject) => managementObject.GetPropertyValue("AdapterRAM")).First<object>().ToString());
 			SystemInfo.SetMachineId(SystemInfo.RemoveAmdBranding(SystemInfo.GetMachineId()));
-			SystemInfo.SetOsDisplayName(string.Concat(SystemInfo.GetOsVersion(), StringDecoder.GetString(1563752450), Registry.GetValue(StringDecoder.GetString(1563752570), StringDecoder.GetString(1563752624), string.Empty)).Trim());
+			SystemInfo.SetOsDisplayName(string.Concat(SystemInfo.GetMachineId(), StringDecoder.GetString(1563752450), Registry.GetValue(StringDecoder.GetString(1563752570), StringDecoder.GetString(1563752624), string.Empty)).Trim());
 		}
 		catch
 		{
@@ -239,6 +239,7 @@ public static class SystemInfo
 				}
 				SystemInfo.SetGpuName(SystemInfo.PickPrimaryGpuName(SystemInfo.gpuNames));
 			}
+			SystemInfo.SetGpuMemory((SystemInfo.gpuMemorySizes.Count > 0) ? SystemInfo.gpuMemorySizes[0] : 0.0);
 		}
 		catch
 		{
@@ -452,7 +453,7 @@ public static class SystemInfo
 		List<PerformanceCounter> list = new List<PerformanceCounter>();
 		for (int i = 0; i < SystemInfo.GetProcessorCount(); i++)
 		{
-			PerformanceCounter performanceCounter = new PerformanceCounter("Processor Information", "% Processor Time", i.ToString());
+			PerformanceCounter performanceCounter = new PerformanceCounter("Processor", "% Processor Time", i.ToString());
 			performanceCounter.NextValue();
 			list.Add(performanceCounter);
 		}
@@ -461,6 +462,7 @@ public static class SystemInfo
 		foreach (PerformanceCounter performanceCounter2 in list)
 		{
 			num += performanceCounter2.NextValue();
+			performanceCounter2.Dispose();
 		}
 		return num / (float)SystemInfo.GetProcessorCount();
 	}
@@ -543,16 +545,13 @@ public static class SystemInfo
 	{
 		try
 		{
-			using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("\r\n            ASSOCIATORS OF {Win32_LogicalDisk.DeviceID='" + e.Replace("\\", "\\\\").Replace("'", "\\'") + ":'} WHERE AssocClass = Win32_LogicalDiskToPartition\r\n       "))
+			using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("\r\n            ASSOCIATORS OF {Win32_LogicalDisk.DeviceID='" + e.Replace("\\", "\\\\").Replace("'", "\\'") + "'} WHERE AssocClass = Win32_LogicalDiskToPartition\r\n       "))
 			{
 				foreach (ManagementObject managementObject in managementObjectSearcher.Get())
 				{
-					foreach (ManagementObject managementObject2 in managementObject.GetRelated("Win32_DiskDrive"))
+					foreach (ManagementObject result in managementObject.GetRelated("Win32_DiskDrive"))
 					{
-						foreach (ManagementObject result in managementObject2.GetRelated("Win32_DiskPartition"))
-						{
-							return result;
-						}
+						return result;
 					}
 				}
 			}
@@ -591,6 +590,8 @@ public static class SystemInfo
 					SystemInfo.CounterBlock counterBlock = (SystemInfo.CounterBlock)Marshal.PtrToStructure(new IntPtr(intPtr2.ToInt64() + (long)bufferHeader2.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CounterBlock)) * j)), typeof(SystemInfo.CounterBlock));
 					if (counterBlock.EntryCount != 2u)
 					{
+						Marshal.FreeHGlobal(intPtr2);
+						Marshal.FreeHGlobal(intPtr);
 						return SystemInfo.GetMaxClockMhz();
 					}
 					for (int k = 0; k < (int)counterBlock.EntryCount; k++)
@@ -603,6 +604,8 @@ public static class SystemInfo
 					SystemInfo.CounterBlock counterBlock2 = (SystemInfo.CounterBlock)Marshal.PtrToStructure(new IntPtr(intPtr.ToInt64() + (long)bufferHeader.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CounterBlock)) * l)), typeof(SystemInfo.CounterBlock));
 					if (counterBlock2.EntryCount != 2u)
 					{
+						Marshal.FreeHGlobal(intPtr2);
+						Marshal.FreeHGlobal(intPtr);
 						return SystemInfo.GetMaxClockMhz();
 					}
 					for (int m = 0; m < (int)counterBlock2.EntryCount; m++)
@@ -642,6 +645,8 @@ public static class SystemInfo
 					SystemInfo.CpuInfoBlock cpuInfoBlock = (SystemInfo.CpuInfoBlock)Marshal.PtrToStructure(new IntPtr(intPtr4.ToInt64() + (long)bufferHeader4.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CpuInfoBlock)) * num9)), typeof(SystemInfo.CpuInfoBlock));
 					if (cpuInfoBlock.EntryCount != 2u)
 					{
+						Marshal.FreeHGlobal(intPtr4);
+						Marshal.FreeHGlobal(intPtr3);
 						return SystemInfo.GetMaxClockMhz();
 					}
 					for (int num10 = 0; num10 < (int)cpuInfoBlock.EntryCount; num10++)
@@ -654,6 +659,8 @@ public static class SystemInfo
 					SystemInfo.CpuInfoBlock cpuInfoBlock2 = (SystemInfo.CpuInfoBlock)Marshal.PtrToStructure(new IntPtr(intPtr3.ToInt64() + (long)bufferHeader3.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CpuInfoBlock)) * num11)), typeof(SystemInfo.CpuInfoBlock));
 					if (cpuInfoBlock2.EntryCount != 2u)
 					{
+						Marshal.FreeHGlobal(intPtr4);
+						Marshal.FreeHGlobal(intPtr3);
 						return SystemInfo.GetMaxClockMhz();
 					}
 					for (int num12 = 0; num12 < (int)cpuInfoBlock2.EntryCount; num12++)
@@ -807,7 +814,7 @@ public static class SystemInfo
 		{
 			return Math.Ceiling(e / 1024.0).ToString() + "GB";
 		}
-		return Math.Round(e / 1024.0 * 2.0 / 2.0) + "GB";
+		return Math.Round(e / 1024.0 * 2.0) / 2.0 + "GB";
 	}
 
 	private struct BufferHeader

@@ -337,7 +337,7 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
                 dataSelection = e => e.Load < 10;
                 break;
             default:
-                dataSelection = e => e.Load < 100;
+                dataSelection = e => e.Load <= 100;
                 break;
         }
 

@@ -37,6 +37,7 @@ internal struct UnmanagedGuidBuffer : IDisposable
         {
             Marshal.DestroyStructure(GuidPointer, typeof(Guid));
             Marshal.FreeHGlobal(GuidPointer);
+            GuidPointer = IntPtr.Zero;
         }
     }
 }

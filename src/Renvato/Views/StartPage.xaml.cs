@@ -95,14 +95,15 @@ namespace Renvato.Views
         {
             try
             {
-                var serviceController = new ServiceController(StringDecoder.GetString(1563746564));
-              
-                if (serviceController.Status == ServiceControllerStatus.Running)
+                using (var serviceController = new ServiceController(StringDecoder.GetString(1563746564)))
                 {
-                    return true;
-                }
+                    if (serviceController.Status == ServiceControllerStatus.Running)
+                    {
+                        return true;
+                    }
 
-                return false;
+                    return false;
+                }
             }
             catch
             {

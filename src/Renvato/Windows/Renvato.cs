@@ -143,7 +143,7 @@ namespace Renvato.Windows
             GC.SuppressFinalize(this);
         }
     }
-    public class Nb3WindowViewModel
+    public class Nb3WindowViewModel : INotifyPropertyChanged
     {
         #region -/- INotifyPropertyChanged members
         public event PropertyChangedEventHandler PropertyChanged;
@@ -259,6 +259,7 @@ namespace Renvato.Windows
                 System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
                 byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(input);
                 byte[] hash = md5.ComputeHash(inputBytes);
+                md5.Dispose();
 
                 // Step 2, convert byte array to hex string
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
