@@ -158,7 +158,7 @@ public static class SystemInfo
 		if (SystemInfo.RamSize == 0)
 		{
 			long totalMemory;
-			HardwareCounters.bui(out totalMemory);
+			HardwareCounters.GetPhysicallyInstalledSystemMemory(out totalMemory);
 			SystemInfo.RamSize = (int)totalMemory / 1024;
 		}
 		if (SystemInfo.RamSize >= 958)
@@ -203,7 +203,7 @@ public static class SystemInfo
 				select controller).ToList<ManagementObject>();
 				if (controllers.Count == 1)
 				{
-					ManagementObject controller = ay.aiy<ManagementObject>(controllers);
+					ManagementObject controller = controllers.Single();
 					SystemInfo.gpuNames.Add(SystemInfo.RemoveDdrSuffix(SystemInfo.RemoveAmdBranding(controller[StringDecoder.GetString(1563752690)].ToString())).Trim());
 					SystemInfo.gpuDriverVersions.Add(controller[StringDecoder.GetString(1563752911)].ToString());
 					if (controller[StringDecoder.GetString(1563753019)] != null)
@@ -574,11 +574,11 @@ public static class SystemInfo
 				int num3 = 65536;
 				IntPtr intPtr = Marshal.AllocHGlobal(num3);
 				int num4 = 0;
-				HardwareCounters.buj(100, intPtr, num3, ref num4);
+				HardwareCounters.NtQuerySystemInformation(100, intPtr, num3, ref num4);
 				SystemInfo.BufferHeader bufferHeader = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr, typeof(SystemInfo.BufferHeader));
 				Thread.Sleep(10);
 				IntPtr intPtr2 = Marshal.AllocHGlobal(num3);
-				HardwareCounters.buj(100, intPtr2, num3, ref num4);
+				HardwareCounters.NtQuerySystemInformation(100, intPtr2, num3, ref num4);
 				SystemInfo.BufferHeader bufferHeader2 = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr2, typeof(SystemInfo.BufferHeader));
 				SystemInfo.CounterBlock[] array = new SystemInfo.CounterBlock[SystemInfo.GetProcessorCount()];
 				for (int i = 0; i < array.Length; i++)
@@ -629,11 +629,11 @@ public static class SystemInfo
 				int num6 = 65536;
 				IntPtr intPtr3 = Marshal.AllocHGlobal(num6);
 				int num7 = 0;
-				HardwareCounters.buj(100, intPtr3, num6, ref num7);
+				HardwareCounters.NtQuerySystemInformation(100, intPtr3, num6, ref num7);
 				SystemInfo.BufferHeader bufferHeader3 = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr3, typeof(SystemInfo.BufferHeader));
 				Thread.Sleep(10);
 				IntPtr intPtr4 = Marshal.AllocHGlobal(num6);
-				HardwareCounters.buj(100, intPtr4, num6, ref num7);
+				HardwareCounters.NtQuerySystemInformation(100, intPtr4, num6, ref num7);
 				SystemInfo.BufferHeader bufferHeader4 = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr4, typeof(SystemInfo.BufferHeader));
 				SystemInfo.CpuInfoBlock[] array2 = new SystemInfo.CpuInfoBlock[SystemInfo.GetProcessorCount()];
 				for (int num8 = 0; num8 < array2.Length; num8++)

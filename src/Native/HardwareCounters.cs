@@ -11,13 +11,13 @@ internal static class HardwareCounters
     /// </summary>
     [DllImport("kernel32.dll", EntryPoint = "GetPhysicallyInstalledSystemMemory", SetLastError = true)]
     [return: MarshalAs(UnmanagedType.Bool)]
-    internal static extern bool bui(out long totalMemoryInKilobytes);
+    internal static extern bool GetPhysicallyInstalledSystemMemory(out long totalMemoryInKilobytes);
 
     /// <summary>
     /// NtQuerySystemInformation: returns an NTSTATUS
     /// </summary>
     [DllImport("ntdll.dll", EntryPoint = "NtQuerySystemInformation")]
-    internal static extern int buj(int systemInformationClass, IntPtr systemInformation, int systemInformationLength, ref int returnLength);
+    internal static extern int NtQuerySystemInformation(int systemInformationClass, IntPtr systemInformation, int systemInformationLength, ref int returnLength);
 
     [DllImport("shell32.dll", EntryPoint = "SHGetStockIconInfo", CharSet = CharSet.Unicode)]
     internal static extern int GetStockIconInfo(StockIconId stockIconId, StockIconFlags flags, ref StockIconInfo info);
