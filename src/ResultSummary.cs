@@ -1,6 +1,6 @@
 using Color = System.Windows.Media.Color;
 
-public sealed class SystemInfo2
+public sealed class ResultSummary
 {
     Color color;
 
