@@ -395,7 +395,7 @@ public sealed class BenchmarkRunner
 
                     await CloseProgressAsync(false);
 
-                    await ShowResultAsync(ServerRequests.defaultHeader, ValueLookup.QueryUlong3(GetIntegerScore(), GetFloatScore(), GetDoubleScore()), SystemInfo.CpuName);
+                    await ShowResultAsync(ServerRequests.defaultHeader, ValueLookup.CpuScore(GetIntegerScore(), GetFloatScore(), GetDoubleScore()), SystemInfo.CpuName);
                     break;
                 case 1:
                     var probe_loader = new ProbeResources.ProbeLoader(GetRunId());
@@ -405,7 +405,7 @@ public sealed class BenchmarkRunner
 
                     await CloseProgressAsync(false);
 
-                    await ShowResultAsync(ProbeResources.probeTitle, ValueLookup.QueryUlongInt(GetMemoryScore(), SystemInfo.RamSize), string.Format(StringDecoder.GetString(1563749270), GetMemoryScore(), SystemInfo.GetRamDisplay()));
+                    await ShowResultAsync(ProbeResources.probeTitle, ValueLookup.RamScore(GetMemoryScore(), SystemInfo.RamSize), string.Format(StringDecoder.GetString(1563749270), GetMemoryScore(), SystemInfo.GetRamDisplay()));
                     break;
                 case 2:
                     var hash_checker = new UpdateResources.HashChecker(GetRunId());
@@ -420,7 +420,7 @@ public sealed class BenchmarkRunner
 
                     await CloseProgressAsync(false);
 
-                    await ShowResultAsync(UpdateResources.updateTitle, ValueLookup.QueryUlong2(GetCryptoScore(), ComputeResult), string.Format(StringDecoder.GetString(1563749251), GetCryptoScore(), ComputeResult, SystemInfo.GetGpuName()));
+                    await ShowResultAsync(UpdateResources.updateTitle, ValueLookup.GpuScore(GetCryptoScore(), ComputeResult), string.Format(StringDecoder.GetString(1563749251), GetCryptoScore(), ComputeResult, SystemInfo.GetGpuName()));
                     break;
                 case 3:
                     var report_uploader = new StoragePaths.ReportUploader(GetRunId());
@@ -433,7 +433,7 @@ public sealed class BenchmarkRunner
 
                     string drive_name = SystemInfo.GetDiskDriveForVolume(argument?.ToString().Substring(0, 2))[StringDecoder.GetString(1563752980)].ToString().Trim();
 
-                    await ShowResultAsync(StoragePaths.titleText, ValueLookup.QueryUlongPair(WriteResult, ReadResult), string.Format(StringDecoder.GetString(1563749325), drive_name, WriteResult, ReadResult));
+                    await ShowResultAsync(StoragePaths.titleText, ValueLookup.DiskScore(WriteResult, ReadResult), string.Format(StringDecoder.GetString(1563749325), drive_name, WriteResult, ReadResult));
                     break;
             }
         }

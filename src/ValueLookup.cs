@@ -6,27 +6,27 @@ using System;
 /// </summary>
 public static class ValueLookup
 {
-    public static int QueryUlong3(ulong intResult, ulong floatResult, ulong hashResult)
+    public static int CpuScore(ulong intResult, ulong floatResult, ulong hashResult)
     {
         return Points(0.4 * intResult + 0.4 * floatResult + 0.2 * hashResult);
     }
 
-    public static int QueryUlong2(ulong graphics, ulong compute)
+    public static int GpuScore(ulong graphics, ulong compute)
     {
         return Points(0.6 * graphics + 0.4 * compute);
     }
 
-    public static int QueryUlongInt(ulong ramSpeed, int ramSizeMb)
+    public static int RamScore(ulong ramSpeed, int ramSizeMb)
     {
         return Points(ramSpeed) + (int)Math.Round(25.0 * Math.Log10(1.0 + Math.Max(0, ramSizeMb)));
     }
 
-    public static int QueryUlongPair(ulong write, ulong read)
+    public static int DiskScore(ulong write, ulong read)
     {
         return Points(0.4 * write + 0.6 * read);
     }
 
-    public static int QueryInt4(int cpu, int gpu, int ram, int disk)
+    public static int TotalScore(int cpu, int gpu, int ram, int disk)
     {
         return (int)Math.Round(0.35 * Math.Max(0, cpu) + 0.35 * Math.Max(0, gpu) + 0.15 * Math.Max(0, ram) + 0.15 * Math.Max(0, disk));
     }

@@ -33,12 +33,12 @@ namespace Renvato.Model
 
         public int CpuCores { get; set; }
 
-        public int CpuScore => ValueLookup.QueryUlong3(IntResult, FloatResult, HashResult);
+        public int CpuScore => ValueLookup.CpuScore(IntResult, FloatResult, HashResult);
 
         public ulong FloatResult { get; set; }
 
         
-        public int GpuScore => ValueLookup.QueryUlong2(GraphicsResult, ComputeResult);
+        public int GpuScore => ValueLookup.GpuScore(GraphicsResult, ComputeResult);
         
         public ulong GraphicsResult { get; set; }
 
@@ -48,15 +48,15 @@ namespace Renvato.Model
 
         public ulong Hash2Result { get; set; }
 
-        public int DiskScore => ValueLookup.QueryUlongPair(WriteResult, ReadResult);
+        public int DiskScore => ValueLookup.DiskScore(WriteResult, ReadResult);
 
         public ulong IntResult { get; set; }
 
         public ulong RamResult { get; set; }
 
-        public int RamScore => ValueLookup.QueryUlongInt(RamResult, RamSize);
+        public int RamScore => ValueLookup.RamScore(RamResult, RamSize);
 
-        public int TotalScore => ValueLookup.QueryInt4(CpuScore, GpuScore, RamScore, DiskScore);
+        public int TotalScore => ValueLookup.TotalScore(CpuScore, GpuScore, RamScore, DiskScore);
 
         public ulong WriteResult { get; set; }
 

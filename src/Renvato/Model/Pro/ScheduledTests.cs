@@ -38,13 +38,13 @@ namespace Renvato.Model.Pro
         [BsonIgnore]
         public int CpuScore
         {
-            get { return ValueLookup.QueryUlong3((ulong)IntResult, (ulong)FloatResult, (ulong)HashResult); }
+            get { return ValueLookup.CpuScore((ulong)IntResult, (ulong)FloatResult, (ulong)HashResult); }
         }
 
         [BsonIgnore]
         public int RamScore
         {
-            get { return ValueLookup.QueryUlongInt((ulong)RamResult, RamSize); }
+            get { return ValueLookup.RamScore((ulong)RamResult, RamSize); }
         }
     }
 }
