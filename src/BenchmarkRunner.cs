@@ -12,16 +12,16 @@ public sealed class BenchmarkRunner
     private string _RunId;
     private ulong _IntegerScore;
     private ulong _FloatScore;
-    private ulong _DoubleScore;
     private ulong _HashScore;
+    private ulong _Hash2Score;
     private ulong _MemoryScore;
-    private ulong _CryptoScore;
+    private ulong _GraphicsScore;
     private string _WriteLog;
     private string _IntegerLog;
     private string _FloatLog;
-    private string _DoubleLog;
     private string _HashLog;
-    private string _CryptoLog;
+    private string _Hash2Log;
+    private string _GraphicsLog;
     private string _MemoryLog;
 
     private readonly MainWindowViewModel _MainWindowViewModel;
@@ -87,16 +87,6 @@ public sealed class BenchmarkRunner
         _FloatScore = value;
     }
 
-    public ulong GetDoubleScore()
-    {
-        return _DoubleScore;
-    }
-
-    private void SetDoubleScore(ulong value)
-    {
-        _DoubleScore = value;
-    }
-
     public ulong GetHashScore()
     {
         return _HashScore;
@@ -105,6 +95,16 @@ public sealed class BenchmarkRunner
     private void SetHashScore(ulong value)
     {
         _HashScore = value;
+    }
+
+    public ulong GetHash2Score()
+    {
+        return _Hash2Score;
+    }
+
+    private void SetHash2Score(ulong value)
+    {
+        _Hash2Score = value;
     }
 
     public ulong GetMemoryScore()
@@ -117,14 +117,14 @@ public sealed class BenchmarkRunner
         _MemoryScore = value;
     }
 
-    public ulong GetCryptoScore()
+    public ulong GetGraphicsScore()
     {
-        return _CryptoScore;
+        return _GraphicsScore;
     }
 
-    private void SetCryptoScore(ulong value)
+    private void SetGraphicsScore(ulong value)
     {
-        _CryptoScore = value;
+        _GraphicsScore = value;
     }
 
     public ulong ComputeResult { get; private set; }
@@ -163,16 +163,6 @@ public sealed class BenchmarkRunner
         _FloatLog = value;
     }
 
-    public string GetDoubleLog()
-    {
-        return _DoubleLog;
-    }
-
-    private void SetDoubleLog(string value)
-    {
-        _DoubleLog = value;
-    }
-
     public string GetHashLog()
     {
         return _HashLog;
@@ -183,14 +173,24 @@ public sealed class BenchmarkRunner
         _HashLog = value;
     }
 
-    public string GetCryptoLog()
+    public string GetHash2Log()
     {
-        return _CryptoLog;
+        return _Hash2Log;
     }
 
-    private void SetCryptoLog(string value)
+    private void SetHash2Log(string value)
     {
-        _CryptoLog = value;
+        _Hash2Log = value;
+    }
+
+    public string GetGraphicsLog()
+    {
+        return _GraphicsLog;
+    }
+
+    private void SetGraphicsLog(string value)
+    {
+        _GraphicsLog = value;
     }
 
     public string GetMemoryLog()
@@ -267,8 +267,8 @@ public sealed class BenchmarkRunner
             var user_request = new ServerRequests.UserReportRequest(GetRunId());
             UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, seconds - 20, 2, steps);
             _ResultStore = await user_request.RequestAsync();
-            SetDoubleScore(_ResultStore.sizeValue);
-            SetDoubleLog(_ResultStore.message);
+            SetHashScore(_ResultStore.sizeValue);
+            SetHashLog(_ResultStore.message);
 
             if (_progressDialogController.IsCanceled)
             {
@@ -279,8 +279,8 @@ public sealed class BenchmarkRunner
             var profile_request = new ServerRequests.ProfileReportRequest(GetRunId());
             UpdateProgress(profile_request.headerText, ServerRequests.defaultHeader, seconds - 20, 2, steps);
             _ResultStore = await profile_request.RequestAsync();
-            SetHashScore(_ResultStore.sizeValue);
-            SetHashLog(_ResultStore.message);
+            SetHash2Score(_ResultStore.sizeValue);
+            SetHash2Log(_ResultStore.message);
 
             if (_progressDialogController.IsCanceled)
             {
@@ -318,8 +318,8 @@ public sealed class BenchmarkRunner
                 var hash_checker = new UpdateResources.HashChecker(GetRunId());
                 UpdateProgress(hash_checker.checkingText, UpdateResources.updateTitle, seconds - 60, 5, steps);
                 _ResultStore = await hash_checker.CheckAsync();
-                SetCryptoScore(_ResultStore.sizeValue);
-                SetCryptoLog(_ResultStore.message);
+                SetGraphicsScore(_ResultStore.sizeValue);
+                SetGraphicsLog(_ResultStore.message);
 
                 var downloader = new UpdateResources.Downloader(GetRunId());
                 UpdateProgress(downloader.downloadingText, UpdateResources.updateTitle, 5, 6, steps);
@@ -328,7 +328,7 @@ public sealed class BenchmarkRunner
             }
             else
             {
-                SetCryptoScore(0);
+                SetGraphicsScore(0);
                 ComputeResult = 0;
             }
 
@@ -391,11 +391,11 @@ public sealed class BenchmarkRunner
                     var user_request = new ServerRequests.UserReportRequest(GetRunId());
                     UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, 10, 2, 2);
                     _ResultStore = await user_request.RequestAsync();
-                    SetDoubleScore(_ResultStore.sizeValue);
+                    SetHashScore(_ResultStore.sizeValue);
 
                     await CloseProgressAsync(false);
 
-                    await ShowResultAsync(ServerRequests.defaultHeader, ValueLookup.CpuScore(GetIntegerScore(), GetFloatScore(), GetDoubleScore()), SystemInfo.CpuName);
+                    await ShowResultAsync(ServerRequests.defaultHeader, ValueLookup.CpuScore(GetIntegerScore(), GetFloatScore(), GetHashScore()), SystemInfo.CpuName);
                     break;
                 case 1:
                     var probe_loader = new ProbeResources.ProbeLoader(GetRunId());
@@ -411,7 +411,7 @@ public sealed class BenchmarkRunner
                     var hash_checker = new UpdateResources.HashChecker(GetRunId());
                     UpdateProgress(hash_checker.checkingText, UpdateResources.updateTitle, 30, 1, 2);
                     _ResultStore = await hash_checker.CheckAsync();
-                    SetCryptoScore(_ResultStore.sizeValue);
+                    SetGraphicsScore(_ResultStore.sizeValue);
 
                     var downloader = new UpdateResources.Downloader(GetRunId());
                     UpdateProgress(downloader.downloadingText, UpdateResources.updateTitle, 5, 2, 2);
@@ -420,7 +420,7 @@ public sealed class BenchmarkRunner
 
                     await CloseProgressAsync(false);
 
-                    await ShowResultAsync(UpdateResources.updateTitle, ValueLookup.GpuScore(GetCryptoScore(), ComputeResult), string.Format(StringDecoder.GetString(1563749251), GetCryptoScore(), ComputeResult, SystemInfo.GetGpuName()));
+                    await ShowResultAsync(UpdateResources.updateTitle, ValueLookup.GpuScore(GetGraphicsScore(), ComputeResult), string.Format(StringDecoder.GetString(1563749251), GetGraphicsScore(), ComputeResult, SystemInfo.GetGpuName()));
                     break;
                 case 3:
                     var report_uploader = new StoragePaths.ReportUploader(GetRunId());

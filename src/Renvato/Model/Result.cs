@@ -34,9 +34,9 @@ namespace Renvato.Model
             {
                 {StringDecoder.GetString(1563754012), testsRunner.GetIntegerLog()},
                 {StringDecoder.GetString(1563754006), testsRunner.GetFloatLog()},
-                {StringDecoder.GetString(1563753994), testsRunner.GetDoubleLog()},
-                {StringDecoder.GetString(1563754109), testsRunner.GetHashLog()},
-                {StringDecoder.GetString(1563754097), testsRunner.GetCryptoLog()},
+                {StringDecoder.GetString(1563753994), testsRunner.GetHashLog()},
+                {StringDecoder.GetString(1563754109), testsRunner.GetHash2Log()},
+                {StringDecoder.GetString(1563754097), testsRunner.GetGraphicsLog()},
                 {StringDecoder.GetString(1563754080), testsRunner.GetMemoryLog()},
                 {StringDecoder.GetString(1563754025), testsRunner.GetWriteLog()}
             };

@@ -17,12 +17,12 @@ namespace Renvato.Model
         {
             FloatResult = testsRunner.GetFloatScore();
             IntResult = testsRunner.GetIntegerScore();
-            HashResult = testsRunner.GetDoubleScore();
-            Hash2Result = testsRunner.GetHashScore();
+            HashResult = testsRunner.GetHashScore();
+            Hash2Result = testsRunner.GetHash2Score();
             RamResult = testsRunner.GetMemoryScore();
             WriteResult = testsRunner.WriteResult;
             ReadResult = testsRunner.ReadResult;
-            GraphicsResult = testsRunner.GetCryptoScore();
+            GraphicsResult = testsRunner.GetGraphicsScore();
             ComputeResult = testsRunner.ComputeResult;
             RamSize = SystemInfo.RamSize;
             CpuClock = SystemInfo.GetCpuClockMhz();
