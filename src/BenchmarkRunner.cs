@@ -39,19 +39,19 @@ public sealed class BenchmarkRunner
         _Types = new Dictionary<Type, int>
         {
             {
-                typeof(ServerRequests),
+                typeof(CpuTests),
                 0
             },
             {
-                typeof(ProbeResources),
+                typeof(RamTests),
                 1
             },
             {
-                typeof(UpdateResources),
+                typeof(GpuTests),
                 2
             },
             {
-                typeof(StoragePaths),
+                typeof(DiskTests),
                 3
             }
         };
@@ -226,13 +226,13 @@ public sealed class BenchmarkRunner
                 seconds = 65;
             }
 
-            var score_request = new ServerRequests.ScoreReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
-            UpdateProgress(score_request.headerText, ServerRequests.defaultHeader, seconds, 1, steps);
-            _ResultStore = await score_request.RequestAsync();
+            var integer_test = new CpuTests.IntegerTest(GetRunId(), SystemInfo.GetProcessorCount());
+            UpdateProgress(integer_test.headerText, CpuTests.titleText, seconds, 1, steps);
+            _ResultStore = await integer_test.RunAsync();
             SetIntegerScore(_ResultStore.sizeValue);
             SetIntegerLog(_ResultStore.message);
 
-            _ResultStore = await new ServerRequests.ScoreReportRequest(GetRunId(), 1).RequestAsync();
+            _ResultStore = await new CpuTests.IntegerTest(GetRunId(), 1).RunAsync();
             if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
             {
                 SetIntegerScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
@@ -245,13 +245,13 @@ public sealed class BenchmarkRunner
                 return;
             }
 
-            var rank_request = new ServerRequests.RankReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
-            UpdateProgress(rank_request.headerText, ServerRequests.defaultHeader, seconds, 1, steps);
-            _ResultStore = await rank_request.RequestAsync();
+            var float_test = new CpuTests.FloatTest(GetRunId(), SystemInfo.GetProcessorCount());
+            UpdateProgress(float_test.headerText, CpuTests.titleText, seconds, 1, steps);
+            _ResultStore = await float_test.RunAsync();
             SetFloatScore(_ResultStore.sizeValue);
             SetFloatLog(_ResultStore.message);
 
-            _ResultStore = await new ServerRequests.RankReportRequest(GetRunId(), 1).RequestAsync();
+            _ResultStore = await new CpuTests.FloatTest(GetRunId(), 1).RunAsync();
             if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
             {
                 SetFloatScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
@@ -264,9 +264,9 @@ public sealed class BenchmarkRunner
                 return;
             }
 
-            var user_request = new ServerRequests.UserReportRequest(GetRunId());
-            UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, seconds - 20, 2, steps);
-            _ResultStore = await user_request.RequestAsync();
+            var hash_test = new CpuTests.HashTest(GetRunId());
+            UpdateProgress(hash_test.headerText, CpuTests.titleText, seconds - 20, 2, steps);
+            _ResultStore = await hash_test.RunAsync();
             SetHashScore(_ResultStore.sizeValue);
             SetHashLog(_ResultStore.message);
 
@@ -276,9 +276,9 @@ public sealed class BenchmarkRunner
                 return;
             }
 
-            var profile_request = new ServerRequests.ProfileReportRequest(GetRunId());
-            UpdateProgress(profile_request.headerText, ServerRequests.defaultHeader, seconds - 20, 2, steps);
-            _ResultStore = await profile_request.RequestAsync();
+            var hash2_test = new CpuTests.Hash2Test(GetRunId());
+            UpdateProgress(hash2_test.headerText, CpuTests.titleText, seconds - 20, 2, steps);
+            _ResultStore = await hash2_test.RunAsync();
             SetHash2Score(_ResultStore.sizeValue);
             SetHash2Log(_ResultStore.message);
 
@@ -288,9 +288,9 @@ public sealed class BenchmarkRunner
                 return;
             }
 
-            var probe_loader = new ProbeResources.ProbeLoader(GetRunId());
-            UpdateProgress(probe_loader.loadingText, ProbeResources.probeTitle, seconds - 30, 3, steps);
-            _ResultStore = await probe_loader.FetchAsync();
+            var memory_test = new RamTests.MemoryTest(GetRunId());
+            UpdateProgress(memory_test.headerText, RamTests.titleText, seconds - 30, 3, steps);
+            _ResultStore = await memory_test.RunAsync();
             SetMemoryScore(_ResultStore.sizeValue);
             SetMemoryLog(_ResultStore.message);
 
@@ -300,9 +300,9 @@ public sealed class BenchmarkRunner
                 return;
             }
 
-            var report_uploader = new StoragePaths.ReportUploader(GetRunId());
-            UpdateProgress(report_uploader.headerText, StoragePaths.titleText, seconds - 45, 4, steps);
-            _ResultStore = await report_uploader.UploadAsync(GetRunId());
+            var disk_test = new DiskTests.DiskTest(GetRunId());
+            UpdateProgress(disk_test.headerText, DiskTests.titleText, seconds - 45, 4, steps);
+            _ResultStore = await disk_test.RunAsync(GetRunId());
             WriteResult = _ResultStore.sizeValue;
             ReadResult = _ResultStore.timestampValue;
             SetWriteLog(_ResultStore.message);
@@ -315,15 +315,15 @@ public sealed class BenchmarkRunner
 
             if (is_full)
             {
-                var hash_checker = new UpdateResources.HashChecker(GetRunId());
-                UpdateProgress(hash_checker.checkingText, UpdateResources.updateTitle, seconds - 60, 5, steps);
-                _ResultStore = await hash_checker.CheckAsync();
+                var graphics_test = new GpuTests.GraphicsTest(GetRunId());
+                UpdateProgress(graphics_test.headerText, GpuTests.titleText, seconds - 60, 5, steps);
+                _ResultStore = await graphics_test.RunAsync();
                 SetGraphicsScore(_ResultStore.sizeValue);
                 SetGraphicsLog(_ResultStore.message);
 
-                var downloader = new UpdateResources.Downloader(GetRunId());
-                UpdateProgress(downloader.downloadingText, UpdateResources.updateTitle, 5, 6, steps);
-                _ResultStore = await downloader.DownloadAsync();
+                var compute_test = new GpuTests.ComputeTest(GetRunId());
+                UpdateProgress(compute_test.headerText, GpuTests.titleText, 5, 6, steps);
+                _ResultStore = await compute_test.RunAsync();
                 ComputeResult = _ResultStore.sizeValue;
             }
             else
@@ -366,66 +366,66 @@ public sealed class BenchmarkRunner
             switch (_Types[typeof(T)])
             {
                 case 0:
-                    var score_request = new ServerRequests.ScoreReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
-                    UpdateProgress(score_request.headerText, ServerRequests.defaultHeader, 30, 1, 2);
-                    _ResultStore = await score_request.RequestAsync();
+                    var integer_test = new CpuTests.IntegerTest(GetRunId(), SystemInfo.GetProcessorCount());
+                    UpdateProgress(integer_test.headerText, CpuTests.titleText, 30, 1, 2);
+                    _ResultStore = await integer_test.RunAsync();
                     SetIntegerScore(_ResultStore.sizeValue);
 
-                    _ResultStore = await new ServerRequests.ScoreReportRequest(GetRunId(), 1).RequestAsync();
+                    _ResultStore = await new CpuTests.IntegerTest(GetRunId(), 1).RunAsync();
                     if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
                     {
                         SetIntegerScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
                     }
 
-                    var rank_request = new ServerRequests.RankReportRequest(GetRunId(), SystemInfo.GetProcessorCount());
-                    UpdateProgress(rank_request.headerText, ServerRequests.defaultHeader, 30, 1, 2);
-                    _ResultStore = await rank_request.RequestAsync();
+                    var float_test = new CpuTests.FloatTest(GetRunId(), SystemInfo.GetProcessorCount());
+                    UpdateProgress(float_test.headerText, CpuTests.titleText, 30, 1, 2);
+                    _ResultStore = await float_test.RunAsync();
                     SetFloatScore(_ResultStore.sizeValue);
 
-                    _ResultStore = await new ServerRequests.RankReportRequest(GetRunId(), 1).RequestAsync();
+                    _ResultStore = await new CpuTests.FloatTest(GetRunId(), 1).RunAsync();
                     if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
                     {
                         SetFloatScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
                     }
 
-                    var user_request = new ServerRequests.UserReportRequest(GetRunId());
-                    UpdateProgress(user_request.headerText, ServerRequests.defaultHeader, 10, 2, 2);
-                    _ResultStore = await user_request.RequestAsync();
+                    var hash_test = new CpuTests.HashTest(GetRunId());
+                    UpdateProgress(hash_test.headerText, CpuTests.titleText, 10, 2, 2);
+                    _ResultStore = await hash_test.RunAsync();
                     SetHashScore(_ResultStore.sizeValue);
 
                     await CloseProgressAsync(false);
 
-                    await ShowResultAsync(ServerRequests.defaultHeader, ValueLookup.CpuScore(GetIntegerScore(), GetFloatScore(), GetHashScore()), SystemInfo.CpuName);
+                    await ShowResultAsync(CpuTests.titleText, ValueLookup.CpuScore(GetIntegerScore(), GetFloatScore(), GetHashScore()), SystemInfo.CpuName);
                     break;
                 case 1:
-                    var probe_loader = new ProbeResources.ProbeLoader(GetRunId());
-                    UpdateProgress(probe_loader.loadingText, ProbeResources.probeTitle, 30, 1, 1);
-                    _ResultStore = await probe_loader.FetchAsync();
+                    var memory_test = new RamTests.MemoryTest(GetRunId());
+                    UpdateProgress(memory_test.headerText, RamTests.titleText, 30, 1, 1);
+                    _ResultStore = await memory_test.RunAsync();
                     SetMemoryScore(_ResultStore.sizeValue);
 
                     await CloseProgressAsync(false);
 
-                    await ShowResultAsync(ProbeResources.probeTitle, ValueLookup.RamScore(GetMemoryScore(), SystemInfo.RamSize), string.Format(StringDecoder.GetString(1563749270), GetMemoryScore(), SystemInfo.GetRamDisplay()));
+                    await ShowResultAsync(RamTests.titleText, ValueLookup.RamScore(GetMemoryScore(), SystemInfo.RamSize), string.Format(StringDecoder.GetString(1563749270), GetMemoryScore(), SystemInfo.GetRamDisplay()));
                     break;
                 case 2:
-                    var hash_checker = new UpdateResources.HashChecker(GetRunId());
-                    UpdateProgress(hash_checker.checkingText, UpdateResources.updateTitle, 30, 1, 2);
-                    _ResultStore = await hash_checker.CheckAsync();
+                    var graphics_test = new GpuTests.GraphicsTest(GetRunId());
+                    UpdateProgress(graphics_test.headerText, GpuTests.titleText, 30, 1, 2);
+                    _ResultStore = await graphics_test.RunAsync();
                     SetGraphicsScore(_ResultStore.sizeValue);
 
-                    var downloader = new UpdateResources.Downloader(GetRunId());
-                    UpdateProgress(downloader.downloadingText, UpdateResources.updateTitle, 5, 2, 2);
-                    _ResultStore = await downloader.DownloadAsync();
+                    var compute_test = new GpuTests.ComputeTest(GetRunId());
+                    UpdateProgress(compute_test.headerText, GpuTests.titleText, 5, 2, 2);
+                    _ResultStore = await compute_test.RunAsync();
                     ComputeResult = _ResultStore.sizeValue;
 
                     await CloseProgressAsync(false);
 
-                    await ShowResultAsync(UpdateResources.updateTitle, ValueLookup.GpuScore(GetGraphicsScore(), ComputeResult), string.Format(StringDecoder.GetString(1563749251), GetGraphicsScore(), ComputeResult, SystemInfo.GetGpuName()));
+                    await ShowResultAsync(GpuTests.titleText, ValueLookup.GpuScore(GetGraphicsScore(), ComputeResult), string.Format(StringDecoder.GetString(1563749251), GetGraphicsScore(), ComputeResult, SystemInfo.GetGpuName()));
                     break;
                 case 3:
-                    var report_uploader = new StoragePaths.ReportUploader(GetRunId());
-                    UpdateProgress(report_uploader.headerText, StoragePaths.titleText, 15, 1, 1);
-                    _ResultStore = await report_uploader.UploadAsync(argument?.ToString());
+                    var disk_test = new DiskTests.DiskTest(GetRunId());
+                    UpdateProgress(disk_test.headerText, DiskTests.titleText, 15, 1, 1);
+                    _ResultStore = await disk_test.RunAsync(argument?.ToString());
                     WriteResult = _ResultStore.sizeValue;
                     ReadResult = _ResultStore.timestampValue;
 
@@ -433,7 +433,7 @@ public sealed class BenchmarkRunner
 
                     string drive_name = SystemInfo.GetDiskDriveForVolume(argument?.ToString().Substring(0, 2))[StringDecoder.GetString(1563752980)].ToString().Trim();
 
-                    await ShowResultAsync(StoragePaths.titleText, ValueLookup.DiskScore(WriteResult, ReadResult), string.Format(StringDecoder.GetString(1563749325), drive_name, WriteResult, ReadResult));
+                    await ShowResultAsync(DiskTests.titleText, ValueLookup.DiskScore(WriteResult, ReadResult), string.Format(StringDecoder.GetString(1563749325), drive_name, WriteResult, ReadResult));
                     break;
             }
         }

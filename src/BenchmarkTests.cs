@@ -14,152 +14,152 @@ internal static class EngineTool
     }
 }
 
-public class ServerRequests
+public class CpuTests
 {
-    public static readonly string defaultHeader = "CPU";
+    public static readonly string titleText = "CPU";
 
-    public sealed class ScoreReportRequest
+    public sealed class IntegerTest
     {
         public readonly string headerText = "Integer";
         private readonly string _runId;
         private readonly int _threads;
 
-        public ScoreReportRequest(string runId, int threads)
+        public IntegerTest(string runId, int threads)
         {
             _runId = runId;
             _threads = threads;
         }
 
-        public Task<ProbeResult> RequestAsync()
+        public Task<ProbeResult> RunAsync()
         {
             return EngineTool.RunAsync("integer", _threads.ToString(), _runId, "WinCinebenchR15-China");
         }
     }
 
-    public sealed class RankReportRequest
+    public sealed class FloatTest
     {
         public readonly string headerText = "Float";
         private readonly string _runId;
         private readonly int _threads;
 
-        public RankReportRequest(string runId, int threads)
+        public FloatTest(string runId, int threads)
         {
             _runId = runId;
             _threads = threads;
         }
 
-        public Task<ProbeResult> RequestAsync()
+        public Task<ProbeResult> RunAsync()
         {
             return EngineTool.RunAsync("float", _threads.ToString(), _runId, "WinCinebenchR15-United_States");
         }
     }
 
-    public sealed class UserReportRequest
+    public sealed class HashTest
     {
         public readonly string headerText = "SHA-256";
         private readonly string _runId;
 
-        public UserReportRequest(string runId)
+        public HashTest(string runId)
         {
             _runId = runId;
         }
 
-        public Task<ProbeResult> RequestAsync()
+        public Task<ProbeResult> RunAsync()
         {
             return EngineTool.RunAsync("sha256", string.Empty, _runId, "WinCinebenchR15-Spain");
         }
     }
 
-    public sealed class ProfileReportRequest
+    public sealed class Hash2Test
     {
         public readonly string headerText = "MD5";
         private readonly string _runId;
 
-        public ProfileReportRequest(string runId)
+        public Hash2Test(string runId)
         {
             _runId = runId;
         }
 
-        public Task<ProbeResult> RequestAsync()
+        public Task<ProbeResult> RunAsync()
         {
             return EngineTool.RunAsync("md5", string.Empty, _runId, "WinCinebenchR20-China");
         }
     }
 }
 
-public class ProbeResources
+public class RamTests
 {
-    public static readonly string probeTitle = "RAM";
+    public static readonly string titleText = "RAM";
 
-    public sealed class ProbeLoader
+    public sealed class MemoryTest
     {
-        public readonly string loadingText = "Memory speed";
+        public readonly string headerText = "Memory speed";
         private readonly string _runId;
 
-        public ProbeLoader(string runId)
+        public MemoryTest(string runId)
         {
             _runId = runId;
         }
 
-        public Task<ProbeResult> FetchAsync()
+        public Task<ProbeResult> RunAsync()
         {
             return EngineTool.RunAsync("memory", string.Empty, _runId, "WinCinebenchR20-China");
         }
     }
 }
 
-public class UpdateResources
+public class GpuTests
 {
-    public static readonly string updateTitle = "GPU";
+    public static readonly string titleText = "GPU";
 
-    public sealed class HashChecker
+    public sealed class GraphicsTest
     {
-        public readonly string checkingText = "Graphics";
+        public readonly string headerText = "Graphics";
         private readonly string _runId;
 
-        public HashChecker(string runId)
+        public GraphicsTest(string runId)
         {
             _runId = runId;
         }
 
-        public Task<ProbeResult> CheckAsync()
+        public Task<ProbeResult> RunAsync()
         {
             return EngineTool.RunAsync("graphics", string.Empty, _runId, "WinCinebench-United_States");
         }
     }
 
-    public sealed class Downloader
+    public sealed class ComputeTest
     {
-        public readonly string downloadingText = "Compute";
+        public readonly string headerText = "Compute";
         private readonly string _runId;
 
-        public Downloader(string runId)
+        public ComputeTest(string runId)
         {
             _runId = runId;
         }
 
-        public Task<ProbeResult> DownloadAsync()
+        public Task<ProbeResult> RunAsync()
         {
             return EngineTool.RunAsync("compute", string.Empty, _runId, "WinCinebench-Russia");
         }
     }
 }
 
-public class StoragePaths
+public class DiskTests
 {
     public static readonly string titleText = "Disk";
 
-    public sealed class ReportUploader
+    public sealed class DiskTest
     {
         public readonly string headerText = "Write and read";
         private readonly string _runId;
 
-        public ReportUploader(string runId)
+        public DiskTest(string runId)
         {
             _runId = runId;
         }
 
-        public Task<ProbeResult> UploadAsync(string folder)
+        public Task<ProbeResult> RunAsync(string folder)
         {
             // A trailing backslash would escape the closing quote ("D:\"), so it is doubled.
             string quoted = "\"" + folder + (folder.EndsWith("\\") ? "\\\"" : "\"");

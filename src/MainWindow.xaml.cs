@@ -189,17 +189,17 @@ namespace Renvato.Windows
 
         private async void RunCpu_Click(object sender, RoutedEventArgs e)
         {
-            await _runner.RunBenchmarkAsync<ServerRequests>(null);
+            await _runner.RunBenchmarkAsync<CpuTests>(null);
         }
 
         private async void RunMemory_Click(object sender, RoutedEventArgs e)
         {
-            await _runner.RunBenchmarkAsync<ProbeResources>(null);
+            await _runner.RunBenchmarkAsync<RamTests>(null);
         }
 
         private async void RunGraphics_Click(object sender, RoutedEventArgs e)
         {
-            await _runner.RunBenchmarkAsync<UpdateResources>(null);
+            await _runner.RunBenchmarkAsync<GpuTests>(null);
         }
 
         private async void RunDisk_Click(object sender, RoutedEventArgs e)
@@ -215,7 +215,7 @@ namespace Renvato.Windows
                 folder = dialog.FileName;
             }
 
-            await _runner.RunBenchmarkAsync<StoragePaths>(folder);
+            await _runner.RunBenchmarkAsync<DiskTests>(folder);
         }
 
         private async void SubmitResult_Click(object sender, RoutedEventArgs e)
