@@ -30,7 +30,7 @@ public sealed class BenchmarkRunner
     private ProgressDialogController _progressDialogController;
 
     private readonly Dictionary<Type, int> _Types;
-    private ProbeResult _ResultStore;
+    private ProbeResult _TestResult;
 
     public BenchmarkRunner(MainWindowViewModel main_window_view, IDialogCoordinator dialog_coordinator)
     {
@@ -228,15 +228,15 @@ public sealed class BenchmarkRunner
 
             var integer_test = new CpuTests.IntegerTest(GetRunId(), SystemInfo.GetProcessorCount());
             UpdateProgress(integer_test.headerText, CpuTests.titleText, seconds, 1, steps);
-            _ResultStore = await integer_test.RunAsync();
-            SetIntegerScore(_ResultStore.sizeValue);
-            SetIntegerLog(_ResultStore.message);
+            _TestResult = await integer_test.RunAsync();
+            SetIntegerScore(_TestResult.value);
+            SetIntegerLog(_TestResult.message);
 
-            _ResultStore = await new CpuTests.IntegerTest(GetRunId(), 1).RunAsync();
-            if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+            _TestResult = await new CpuTests.IntegerTest(GetRunId(), 1).RunAsync();
+            if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
             {
-                SetIntegerScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
-                SetIntegerLog(_ResultStore.message);
+                SetIntegerScore(_TestResult.value * (ulong)SystemInfo.GetProcessorCount());
+                SetIntegerLog(_TestResult.message);
             }
 
             if (_progressDialogController.IsCanceled)
@@ -247,15 +247,15 @@ public sealed class BenchmarkRunner
 
             var float_test = new CpuTests.FloatTest(GetRunId(), SystemInfo.GetProcessorCount());
             UpdateProgress(float_test.headerText, CpuTests.titleText, seconds, 1, steps);
-            _ResultStore = await float_test.RunAsync();
-            SetFloatScore(_ResultStore.sizeValue);
-            SetFloatLog(_ResultStore.message);
+            _TestResult = await float_test.RunAsync();
+            SetFloatScore(_TestResult.value);
+            SetFloatLog(_TestResult.message);
 
-            _ResultStore = await new CpuTests.FloatTest(GetRunId(), 1).RunAsync();
-            if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+            _TestResult = await new CpuTests.FloatTest(GetRunId(), 1).RunAsync();
+            if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
             {
-                SetFloatScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
-                SetFloatLog(_ResultStore.message);
+                SetFloatScore(_TestResult.value * (ulong)SystemInfo.GetProcessorCount());
+                SetFloatLog(_TestResult.message);
             }
 
             if (_progressDialogController.IsCanceled)
@@ -266,9 +266,9 @@ public sealed class BenchmarkRunner
 
             var hash_test = new CpuTests.HashTest(GetRunId());
             UpdateProgress(hash_test.headerText, CpuTests.titleText, seconds - 20, 2, steps);
-            _ResultStore = await hash_test.RunAsync();
-            SetHashScore(_ResultStore.sizeValue);
-            SetHashLog(_ResultStore.message);
+            _TestResult = await hash_test.RunAsync();
+            SetHashScore(_TestResult.value);
+            SetHashLog(_TestResult.message);
 
             if (_progressDialogController.IsCanceled)
             {
@@ -278,9 +278,9 @@ public sealed class BenchmarkRunner
 
             var hash2_test = new CpuTests.Hash2Test(GetRunId());
             UpdateProgress(hash2_test.headerText, CpuTests.titleText, seconds - 20, 2, steps);
-            _ResultStore = await hash2_test.RunAsync();
-            SetHash2Score(_ResultStore.sizeValue);
-            SetHash2Log(_ResultStore.message);
+            _TestResult = await hash2_test.RunAsync();
+            SetHash2Score(_TestResult.value);
+            SetHash2Log(_TestResult.message);
 
             if (_progressDialogController.IsCanceled)
             {
@@ -290,9 +290,9 @@ public sealed class BenchmarkRunner
 
             var memory_test = new RamTests.MemoryTest(GetRunId());
             UpdateProgress(memory_test.headerText, RamTests.titleText, seconds - 30, 3, steps);
-            _ResultStore = await memory_test.RunAsync();
-            SetMemoryScore(_ResultStore.sizeValue);
-            SetMemoryLog(_ResultStore.message);
+            _TestResult = await memory_test.RunAsync();
+            SetMemoryScore(_TestResult.value);
+            SetMemoryLog(_TestResult.message);
 
             if (_progressDialogController.IsCanceled)
             {
@@ -302,10 +302,10 @@ public sealed class BenchmarkRunner
 
             var disk_test = new DiskTests.DiskTest(GetRunId());
             UpdateProgress(disk_test.headerText, DiskTests.titleText, seconds - 45, 4, steps);
-            _ResultStore = await disk_test.RunAsync(GetRunId());
-            WriteResult = _ResultStore.sizeValue;
-            ReadResult = _ResultStore.timestampValue;
-            SetWriteLog(_ResultStore.message);
+            _TestResult = await disk_test.RunAsync(GetRunId());
+            WriteResult = _TestResult.value;
+            ReadResult = _TestResult.readValue;
+            SetWriteLog(_TestResult.message);
 
             if (_progressDialogController.IsCanceled)
             {
@@ -317,14 +317,14 @@ public sealed class BenchmarkRunner
             {
                 var graphics_test = new GpuTests.GraphicsTest(GetRunId());
                 UpdateProgress(graphics_test.headerText, GpuTests.titleText, seconds - 60, 5, steps);
-                _ResultStore = await graphics_test.RunAsync();
-                SetGraphicsScore(_ResultStore.sizeValue);
-                SetGraphicsLog(_ResultStore.message);
+                _TestResult = await graphics_test.RunAsync();
+                SetGraphicsScore(_TestResult.value);
+                SetGraphicsLog(_TestResult.message);
 
                 var compute_test = new GpuTests.ComputeTest(GetRunId());
                 UpdateProgress(compute_test.headerText, GpuTests.titleText, 5, 6, steps);
-                _ResultStore = await compute_test.RunAsync();
-                ComputeResult = _ResultStore.sizeValue;
+                _TestResult = await compute_test.RunAsync();
+                ComputeResult = _TestResult.value;
             }
             else
             {
@@ -368,30 +368,30 @@ public sealed class BenchmarkRunner
                 case 0:
                     var integer_test = new CpuTests.IntegerTest(GetRunId(), SystemInfo.GetProcessorCount());
                     UpdateProgress(integer_test.headerText, CpuTests.titleText, 30, 1, 2);
-                    _ResultStore = await integer_test.RunAsync();
-                    SetIntegerScore(_ResultStore.sizeValue);
+                    _TestResult = await integer_test.RunAsync();
+                    SetIntegerScore(_TestResult.value);
 
-                    _ResultStore = await new CpuTests.IntegerTest(GetRunId(), 1).RunAsync();
-                    if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+                    _TestResult = await new CpuTests.IntegerTest(GetRunId(), 1).RunAsync();
+                    if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
                     {
-                        SetIntegerScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
+                        SetIntegerScore(_TestResult.value * (ulong)SystemInfo.GetProcessorCount());
                     }
 
                     var float_test = new CpuTests.FloatTest(GetRunId(), SystemInfo.GetProcessorCount());
                     UpdateProgress(float_test.headerText, CpuTests.titleText, 30, 1, 2);
-                    _ResultStore = await float_test.RunAsync();
-                    SetFloatScore(_ResultStore.sizeValue);
+                    _TestResult = await float_test.RunAsync();
+                    SetFloatScore(_TestResult.value);
 
-                    _ResultStore = await new CpuTests.FloatTest(GetRunId(), 1).RunAsync();
-                    if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _ResultStore.sizeValue * 0.8)
+                    _TestResult = await new CpuTests.FloatTest(GetRunId(), 1).RunAsync();
+                    if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
                     {
-                        SetFloatScore(_ResultStore.sizeValue * (ulong)SystemInfo.GetProcessorCount());
+                        SetFloatScore(_TestResult.value * (ulong)SystemInfo.GetProcessorCount());
                     }
 
                     var hash_test = new CpuTests.HashTest(GetRunId());
                     UpdateProgress(hash_test.headerText, CpuTests.titleText, 10, 2, 2);
-                    _ResultStore = await hash_test.RunAsync();
-                    SetHashScore(_ResultStore.sizeValue);
+                    _TestResult = await hash_test.RunAsync();
+                    SetHashScore(_TestResult.value);
 
                     await CloseProgressAsync(false);
 
@@ -400,8 +400,8 @@ public sealed class BenchmarkRunner
                 case 1:
                     var memory_test = new RamTests.MemoryTest(GetRunId());
                     UpdateProgress(memory_test.headerText, RamTests.titleText, 30, 1, 1);
-                    _ResultStore = await memory_test.RunAsync();
-                    SetMemoryScore(_ResultStore.sizeValue);
+                    _TestResult = await memory_test.RunAsync();
+                    SetMemoryScore(_TestResult.value);
 
                     await CloseProgressAsync(false);
 
@@ -410,13 +410,13 @@ public sealed class BenchmarkRunner
                 case 2:
                     var graphics_test = new GpuTests.GraphicsTest(GetRunId());
                     UpdateProgress(graphics_test.headerText, GpuTests.titleText, 30, 1, 2);
-                    _ResultStore = await graphics_test.RunAsync();
-                    SetGraphicsScore(_ResultStore.sizeValue);
+                    _TestResult = await graphics_test.RunAsync();
+                    SetGraphicsScore(_TestResult.value);
 
                     var compute_test = new GpuTests.ComputeTest(GetRunId());
                     UpdateProgress(compute_test.headerText, GpuTests.titleText, 5, 2, 2);
-                    _ResultStore = await compute_test.RunAsync();
-                    ComputeResult = _ResultStore.sizeValue;
+                    _TestResult = await compute_test.RunAsync();
+                    ComputeResult = _TestResult.value;
 
                     await CloseProgressAsync(false);
 
@@ -425,9 +425,9 @@ public sealed class BenchmarkRunner
                 case 3:
                     var disk_test = new DiskTests.DiskTest(GetRunId());
                     UpdateProgress(disk_test.headerText, DiskTests.titleText, 15, 1, 1);
-                    _ResultStore = await disk_test.RunAsync(argument?.ToString());
-                    WriteResult = _ResultStore.sizeValue;
-                    ReadResult = _ResultStore.timestampValue;
+                    _TestResult = await disk_test.RunAsync(argument?.ToString());
+                    WriteResult = _TestResult.value;
+                    ReadResult = _TestResult.readValue;
 
                     await CloseProgressAsync(false);
 

@@ -3,9 +3,9 @@
 /// </summary>
 public sealed class ProbeResult
 {
-    public ulong sizeValue;
+    public ulong value;
 
-    public ulong timestampValue;
+    public ulong readValue;
 
     public string message;
 

@@ -65,22 +65,22 @@ internal static partial class RemoteCallClient
                     {
                         var arr = data.Split('|');
 
-                        results.sizeValue = ulong.Parse(arr[0]);
+                        results.value = ulong.Parse(arr[0]);
 
-                        results.timestampValue = ulong.Parse(arr[1]);
+                        results.readValue = ulong.Parse(arr[1]);
                     }
 
                     else
                     {
-                        results.sizeValue = ulong.Parse(data);
+                        results.value = ulong.Parse(data);
                     }
                 }
             }
             else
             {
                 results = new ProbeResult();
-                results.sizeValue = 0;
-                results.timestampValue = 0;
+                results.value = 0;
+                results.readValue = 0;
 
                 if (kind == "WinCinebench-United_States")
                     MessageBox.Show(Application.Current.MainWindow, (string)Application.Current.FindResource(StringDecoder.GetString(1563749032)));
