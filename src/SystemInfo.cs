@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 public static class SystemInfo
 {
-	private static string machineId;
+	private static string osName;
 	private static string osDisplayName;
 	private static double osVersion;
 	private static string cpuName;
@@ -30,7 +30,7 @@ public static class SystemInfo
 	private static double gpuMemory;
 	private static int ramSize;
 	private static string ramDisplay;
-	private static string motherboardName;
+	private static string ramType;
 	private static string diskModel;
 	private static string diskSerial;
 	private static bool isDiskSsd;
@@ -46,13 +46,13 @@ public static class SystemInfo
 		try
 		{
 			SystemInfo.SetProcessorCount(Environment.ProcessorCount);
-			SystemInfo.SetMachineId(new ManagementObjectSearcher(StringDecoder.GetString(1563752488)).Get().OfType<ManagementObject>().Select((ManagementObject managementObject) => managementObject.GetPropertyValue("AdapterRAM")).First<object>().ToString());
-			SystemInfo.SetMachineId(SystemInfo.RemoveAmdBranding(SystemInfo.GetMachineId()));
-			SystemInfo.SetOsDisplayName(string.Concat(SystemInfo.GetMachineId(), StringDecoder.GetString(1563752450), Registry.GetValue(StringDecoder.GetString(1563752570), StringDecoder.GetString(1563752624), string.Empty)).Trim());
+			SystemInfo.SetOsName(new ManagementObjectSearcher(StringDecoder.GetString(1563752488)).Get().OfType<ManagementObject>().Select((ManagementObject managementObject) => managementObject.GetPropertyValue("AdapterRAM")).First<object>().ToString());
+			SystemInfo.SetOsName(SystemInfo.RemoveAmdBranding(SystemInfo.GetOsName()));
+			SystemInfo.SetOsDisplayName(string.Concat(SystemInfo.GetOsName(), StringDecoder.GetString(1563752450), Registry.GetValue(StringDecoder.GetString(1563752570), StringDecoder.GetString(1563752624), string.Empty)).Trim());
 		}
 		catch
 		{
-			SystemInfo.SetMachineId("Unknown");
+			SystemInfo.SetOsName("Unknown");
 		}
 		SystemInfo.SetOsVersion((double)Environment.OSVersion.Version.Major + (double)Environment.OSVersion.Version.Minor * 0.1);
 		try
@@ -128,20 +128,20 @@ public static class SystemInfo
 				switch (memoryType)
 				{
 				case 20:
-					SystemInfo.SetMotherboardName(StringDecoder.GetString(1563752781));
+					SystemInfo.SetRamType(StringDecoder.GetString(1563752781));
 					break;
 				case 21:
 				case 22:
-					SystemInfo.SetMotherboardName(StringDecoder.GetString(1563752775));
+					SystemInfo.SetRamType(StringDecoder.GetString(1563752775));
 					break;
 				case 24:
-					SystemInfo.SetMotherboardName(StringDecoder.GetString(1563752890));
+					SystemInfo.SetRamType(StringDecoder.GetString(1563752890));
 					break;
 				case 26:
-					SystemInfo.SetMotherboardName(StringDecoder.GetString(1563752877));
+					SystemInfo.SetRamType(StringDecoder.GetString(1563752877));
 					break;
 				default:
-					SystemInfo.SetMotherboardName(string.Empty);
+					SystemInfo.SetRamType(string.Empty);
 					break;
 				}
 			}
@@ -149,11 +149,11 @@ public static class SystemInfo
 		catch
 		{
 			SystemInfo.RamSize = 0;
-			SystemInfo.SetMotherboardName(string.Empty);
+			SystemInfo.SetRamType(string.Empty);
 		}
-		if (SystemInfo.GetMotherboardName() == null)
+		if (SystemInfo.GetRamType() == null)
 		{
-			SystemInfo.SetMotherboardName(string.Empty);
+			SystemInfo.SetRamType(string.Empty);
 		}
 		if (SystemInfo.RamSize == 0)
 		{
@@ -169,7 +169,7 @@ public static class SystemInfo
 		{
 			SystemInfo.SetRamDisplay(SystemInfo.RamSize + StringDecoder.GetString(1563752450));
 		}
-		SystemInfo.SetRamDisplay(SystemInfo.GetRamDisplay() + SystemInfo.GetMotherboardName());
+		SystemInfo.SetRamDisplay(SystemInfo.GetRamDisplay() + SystemInfo.GetRamType());
 		SystemInfo.SetRamDisplay(SystemInfo.GetRamDisplay().Trim());
 		try
 		{
@@ -278,14 +278,14 @@ public static class SystemInfo
 		}
 	}
 
-	public static string GetMachineId()
+	public static string GetOsName()
 	{
-		return SystemInfo.machineId;
+		return SystemInfo.osName;
 	}
 
-	private static void SetMachineId(string e)
+	private static void SetOsName(string value)
 	{
-		SystemInfo.machineId = e;
+		SystemInfo.osName = value;
 	}
 
 	public static string GetOsDisplayName()
@@ -293,9 +293,9 @@ public static class SystemInfo
 		return SystemInfo.osDisplayName;
 	}
 
-	private static void SetOsDisplayName(string e)
+	private static void SetOsDisplayName(string value)
 	{
-		SystemInfo.osDisplayName = e;
+		SystemInfo.osDisplayName = value;
 	}
 
 	public static double GetOsVersion()
@@ -303,9 +303,9 @@ public static class SystemInfo
 		return SystemInfo.osVersion;
 	}
 
-	private static void SetOsVersion(double e)
+	private static void SetOsVersion(double value)
 	{
-		SystemInfo.osVersion = e;
+		SystemInfo.osVersion = value;
 	}
 
 	public static string CpuName
@@ -325,9 +325,9 @@ public static class SystemInfo
 		return SystemInfo.cpuSpeed;
 	}
 
-	private static void SetCpuSpeed(string e)
+	private static void SetCpuSpeed(string value)
 	{
-		SystemInfo.cpuSpeed = e;
+		SystemInfo.cpuSpeed = value;
 	}
 
 	public static int GetCpuClockMhz()
@@ -335,9 +335,9 @@ public static class SystemInfo
 		return SystemInfo.cpuClockMhz;
 	}
 
-	private static void SetCpuClockMhz(int e)
+	private static void SetCpuClockMhz(int value)
 	{
-		SystemInfo.cpuClockMhz = e;
+		SystemInfo.cpuClockMhz = value;
 	}
 
 	private static int GetMaxClockMhz()
@@ -345,9 +345,9 @@ public static class SystemInfo
 		return SystemInfo.maxClockMhz;
 	}
 
-	private static void SetMaxClockMhz(int e)
+	private static void SetMaxClockMhz(int value)
 	{
-		SystemInfo.maxClockMhz = e;
+		SystemInfo.maxClockMhz = value;
 	}
 
 	public static int GetProcessorCount()
@@ -355,9 +355,9 @@ public static class SystemInfo
 		return SystemInfo.processorCount;
 	}
 
-	private static void SetProcessorCount(int e)
+	private static void SetProcessorCount(int value)
 	{
-		SystemInfo.processorCount = e;
+		SystemInfo.processorCount = value;
 	}
 
 	public static string GetGpuName()
@@ -365,9 +365,9 @@ public static class SystemInfo
 		return SystemInfo.gpuName;
 	}
 
-	private static void SetGpuName(string e)
+	private static void SetGpuName(string value)
 	{
-		SystemInfo.gpuName = e;
+		SystemInfo.gpuName = value;
 	}
 
 	public static double GetGpuMemory()
@@ -375,9 +375,9 @@ public static class SystemInfo
 		return SystemInfo.gpuMemory;
 	}
 
-	private static void SetGpuMemory(double e)
+	private static void SetGpuMemory(double value)
 	{
-		SystemInfo.gpuMemory = e;
+		SystemInfo.gpuMemory = value;
 	}
 
 	public static int RamSize
@@ -397,19 +397,19 @@ public static class SystemInfo
 		return SystemInfo.ramDisplay;
 	}
 
-	private static void SetRamDisplay(string e)
+	private static void SetRamDisplay(string value)
 	{
-		SystemInfo.ramDisplay = e;
+		SystemInfo.ramDisplay = value;
 	}
 
-	public static string GetMotherboardName()
+	public static string GetRamType()
 	{
-		return SystemInfo.motherboardName;
+		return SystemInfo.ramType;
 	}
 
-	private static void SetMotherboardName(string e)
+	private static void SetRamType(string value)
 	{
-		SystemInfo.motherboardName = e;
+		SystemInfo.ramType = value;
 	}
 
 	public static string GetDiskModel()
@@ -417,9 +417,9 @@ public static class SystemInfo
 		return SystemInfo.diskModel;
 	}
 
-	private static void SetDiskModel(string e)
+	private static void SetDiskModel(string value)
 	{
-		SystemInfo.diskModel = e;
+		SystemInfo.diskModel = value;
 	}
 
 	public static string GetDiskSerial()
@@ -427,9 +427,9 @@ public static class SystemInfo
 		return SystemInfo.diskSerial;
 	}
 
-	private static void SetDiskSerial(string e)
+	private static void SetDiskSerial(string value)
 	{
-		SystemInfo.diskSerial = e;
+		SystemInfo.diskSerial = value;
 	}
 
 	public static bool IsDiskSsd()
@@ -437,9 +437,9 @@ public static class SystemInfo
 		return SystemInfo.isDiskSsd;
 	}
 
-	private static void SetDiskSsd(bool e)
+	private static void SetDiskSsd(bool value)
 	{
-		SystemInfo.isDiskSsd = e;
+		SystemInfo.isDiskSsd = value;
 	}
 
 	public static string GetExecutableDirectory()
@@ -541,11 +541,11 @@ public static class SystemInfo
 		return SystemInfo.GetDiskDriveForVolume(text);
 	}
 
-	public static ManagementObject GetDiskDriveForVolume(string e)
+	public static ManagementObject GetDiskDriveForVolume(string drive)
 	{
 		try
 		{
-			using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("\r\n            ASSOCIATORS OF {Win32_LogicalDisk.DeviceID='" + e.Replace("\\", "\\\\").Replace("'", "\\'") + "'} WHERE AssocClass = Win32_LogicalDiskToPartition\r\n       "))
+			using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("\r\n            ASSOCIATORS OF {Win32_LogicalDisk.DeviceID='" + drive.Replace("\\", "\\\\").Replace("'", "\\'") + "'} WHERE AssocClass = Win32_LogicalDiskToPartition\r\n       "))
 			{
 				foreach (ManagementObject managementObject in managementObjectSearcher.Get())
 				{
@@ -692,25 +692,25 @@ public static class SystemInfo
 		return (int)((double)SystemInfo.GetMaxClockMhz() * num2);
 	}
 
-	private static string CleanCpuName(string e)
+	private static string CleanCpuName(string name)
 	{
-		return Regex.Replace(e.Replace("- Prozessor", ""), "(\\([^\\)]*\\))", " ", RegexOptions.IgnoreCase);
+		return Regex.Replace(name.Replace("- Prozessor", ""), "(\\([^\\)]*\\))", " ", RegexOptions.IgnoreCase);
 	}
 
-	private static string RemoveBrackets(string e)
+	private static string RemoveBrackets(string name)
 	{
-		e = Regex.Replace(e, "\\(.*?\\)", string.Empty, RegexOptions.IgnoreCase);
-		return Regex.Replace(e, "\\[.*?\\]", string.Empty, RegexOptions.IgnoreCase);
+		name = Regex.Replace(name, "\\(.*?\\)", string.Empty, RegexOptions.IgnoreCase);
+		return Regex.Replace(name, "\\[.*?\\]", string.Empty, RegexOptions.IgnoreCase);
 	}
 
-	private static string RemoveDdrSuffix(string e)
+	private static string RemoveDdrSuffix(string name)
 	{
-		return Regex.Replace(e, "ddr(2|3)", string.Empty, RegexOptions.IgnoreCase);
+		return Regex.Replace(name, "ddr(2|3)", string.Empty, RegexOptions.IgnoreCase);
 	}
 
-	private static string RemoveAmdBranding(string e)
+	private static string RemoveAmdBranding(string name)
 	{
-		string text = e;
+		string text = name;
 		int num = 0;
 		string[] array = new string[]
 		{
@@ -753,18 +753,18 @@ public static class SystemInfo
 		{
 			while (num != 33)
 			{
-				e = text.Replace(array[i], string.Empty);
+				name = text.Replace(array[i], string.Empty);
 				num++;
-				text = e;
+				text = name;
 			}
 			num = 0;
 		}
 		return text.Trim();
 	}
 
-	private static string RemoveCoreCountText(string e)
+	private static string RemoveCoreCountText(string name)
 	{
-		string text = e;
+		string text = name;
 		int num = 0;
 		string[] array = new string[]
 		{
@@ -790,31 +790,31 @@ public static class SystemInfo
 		{
 			while (num < 14)
 			{
-				e = text.Replace(array[i], string.Empty);
+				name = text.Replace(array[i], string.Empty);
 				num++;
-				text = e;
+				text = name;
 			}
 			num = 0;
 		}
 		return text.Trim();
 	}
 
-	public static string FormatMhzAsGhz(int e)
+	public static string FormatMhzAsGhz(int mhz)
 	{
-		return Math.Round((double)e / 1000.0, 2).ToString();
+		return Math.Round((double)mhz / 1000.0, 2).ToString();
 	}
 
-	public static string FormatRamSize(double e)
+	public static string FormatRamSize(double megabytes)
 	{
-		if (e < 1024.0)
+		if (megabytes < 1024.0)
 		{
-			return e.ToString() + "MB";
+			return megabytes.ToString() + "MB";
 		}
-		if (e > 16384.0)
+		if (megabytes > 16384.0)
 		{
-			return Math.Ceiling(e / 1024.0).ToString() + "GB";
+			return Math.Ceiling(megabytes / 1024.0).ToString() + "GB";
 		}
-		return Math.Round(e / 1024.0 * 2.0) / 2.0 + "GB";
+		return Math.Round(megabytes / 1024.0 * 2.0) / 2.0 + "GB";
 	}
 
 	private struct BufferHeader

@@ -42,10 +42,10 @@ namespace Renvato.Model
                     StringDecoder.GetString(1563754039), string.Empty, string.Empty);
                 Parts.Add(gpu);
 
-                Os = SystemInfo.GetMachineId();
+                Os = SystemInfo.GetOsName();
                 OsBuild = SystemInfo.GetOsDisplayName();
                 RamSize = SystemInfo.RamSize;
-                RamType = SystemInfo.GetMotherboardName();
+                RamType = SystemInfo.GetRamType();
                 Diagnostics = SystemInfo.Details;
             }
         }
