@@ -24,7 +24,7 @@ internal static partial class ServerApi
         {
             using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) })
             {
-                var request = new HttpRequestMessage(HttpMethod.Head, ServerAddress + "/bench/" + ((MainApplication)Application.Current).SecondaryPort + "/" + UrlSuffix);
+                var request = new HttpRequestMessage(HttpMethod.Head, ServerAddress + "/bench/" + ((MainApplication)Application.Current).BenchVersion + "/" + UrlSuffix);
                 var response = await client.SendAsync(request);
 
                 switch (response.StatusCode)
@@ -81,7 +81,7 @@ internal static partial class ServerApi
             using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) })
             {
                 var dic = new Dictionary<string, string>();
-                dic.Add(StringDecoder.GetString(1563754204), ((MainApplication)Application.Current).PrimaryPort.ToString());
+                dic.Add(StringDecoder.GetString(1563754204), ((MainApplication)Application.Current).Version.ToString());
                 dic.Add("Reason", RemoteCallClient.ReadText(SystemInfo.GetDiskSerial()));
                 dic.Add("Computerguid", "YOUR_CLIENT_KEY");
                 var content = new StringContent(JsonConvert.SerializeObject(dic, Formatting.None), Encoding.UTF8);

@@ -12,9 +12,9 @@ namespace App
 
         private bool contentLoaded;
 
-        public readonly int PrimaryPort = 4000;
+        public readonly int Version = 4000;
 
-        public readonly int SecondaryPort = 4004;
+        public readonly int BenchVersion = 4004;
 
         public MainApplication()
         {

@@ -44,13 +44,12 @@ internal static class PowerInfo
     /// </summary>
     public static bool HasBattery()
     {
-        NativePowerApi.PowerStatusInfo capabilities;
-        if (NativePowerApi.CallNtPowerInformation(PowerInformationType.SystemPowerCapabilities, IntPtr.Zero, 0, out capabilities, (uint)Marshal.SizeOf(typeof(NativePowerApi.PowerStatusInfo))) != 0)
+        NativePowerApi.SystemPowerCapabilities capabilities;
+        if (NativePowerApi.CallNtPowerInformation(PowerInformationType.SystemPowerCapabilities, IntPtr.Zero, 0, out capabilities, (uint)Marshal.SizeOf(typeof(NativePowerApi.SystemPowerCapabilities))) != 0)
         {
             return false;
         }
-        // Overridden sits where SYSTEM_POWER_CAPABILITIES has SystemBatteriesPresent
-        return capabilities.Overridden;
+        return capabilities.SystemBatteriesPresent;
     }
 }
 
@@ -64,7 +63,7 @@ internal enum PowerInformationType
 }
 
 /// <summary>
-/// SYSTEM_POWER_STATE, the type of the last five fields of SYSTEM_POWER_CAPABILITIES (NativePowerApi.PowerStatusInfo)
+/// SYSTEM_POWER_STATE, the type of the last five fields of SYSTEM_POWER_CAPABILITIES
 /// </summary>
 internal enum PowerActionPolicy
 {

@@ -26,7 +26,7 @@ namespace Renvato.Model
         public Result(BenchmarkRunner testsRunner)
         {
             Date = DateTime.Now;
-            RenvatoVersion = ((MainApplication)Application.Current).PrimaryPort;
+            RenvatoVersion = ((MainApplication)Application.Current).Version;
             Score = new Score(testsRunner);
             System = new System(true);
             TestGuid = testsRunner.GetRunId();

@@ -497,10 +497,10 @@ internal struct ThrottleLimits
 internal static partial class NativePowerApi
 {
     [DllImport("powrprof.dll", EntryPoint = "CallNtPowerInformation")]
-    internal static extern uint CallNtPowerInformation(PowerInformationType informationLevel, IntPtr inputBuffer, uint inputBufferSize, out PowerStatusInfo output, uint outputBufferSize);
+    internal static extern uint CallNtPowerInformation(PowerInformationType informationLevel, IntPtr inputBuffer, uint inputBufferSize, out SystemPowerCapabilities output, uint outputBufferSize);
 
     [DllImport("powrprof.dll", EntryPoint = "CallNtPowerInformation")]
-    internal static extern uint CallNtPowerInformation(PowerInformationType informationLevel, IntPtr inputBuffer, uint inputBufferSize, out PowerCapabilities output, uint outputBufferSize);
+    internal static extern uint CallNtPowerInformation(PowerInformationType informationLevel, IntPtr inputBuffer, uint inputBufferSize, out SystemBatteryState output, uint outputBufferSize);
 
     [DllImport("powrprof.dll", EntryPoint = "PowerGetActiveScheme")]
     internal static extern void PowerGetActiveScheme(IntPtr userRootPowerKey, [MarshalAs(UnmanagedType.LPStruct)] out Guid activePolicyGuid);
@@ -524,7 +524,7 @@ internal static partial class NativePowerApi
         public uint Max;
     }
 
-    public struct PowerCapabilities
+    public struct SystemBatteryState
     {
         [MarshalAs(UnmanagedType.I1)]
         public bool AcOnline;
@@ -546,7 +546,7 @@ internal static partial class NativePowerApi
         public uint Threshold2;
     }
 
-    public struct PowerStatusInfo
+    public struct SystemPowerCapabilities
     {
         [MarshalAs(UnmanagedType.I1)]
         public bool Flag01;
@@ -589,7 +589,7 @@ internal static partial class NativePowerApi
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
         public byte[] Reserved2;
         [MarshalAs(UnmanagedType.I1)]
-        public bool Overridden;
+        public bool SystemBatteriesPresent;
         [MarshalAs(UnmanagedType.I1)]
         public bool Locked;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
