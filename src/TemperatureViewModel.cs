@@ -260,23 +260,23 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
                 }
             }
         }
-        else if (SystemInfo.GetGpuName().ToLower().Contains(StringDecoder.GetString(1563747320)) && NativeMethods.InvokeWithReload(1) == 0)
+        else if (SystemInfo.GetGpuName().ToLower().Contains(StringDecoder.GetString(1563747320)) && NativeMethods.ADL_Main_Control_Create(1) == 0)
         {
             int count = 0;
-            NativeMethods.getCount(ref count);
+            NativeMethods.ADL_Adapter_NumberOfAdapters_Get(ref count);
 
             if (count > 0)
             {
-                var info = new DisplayDevice[count];
-                if (NativeMethods.ReadEntries(info) == 0)
+                var info = new AdapterInfo[count];
+                if (NativeMethods.ADL_Adapter_AdapterInfo_Get(info) == 0)
                 {
                     for (var i = 0; i < count; i++)
                     {
                         if (!string.IsNullOrEmpty(info[i].strUDID) && info[i].iVendorID == 4098)
                         {
-                            var temperature = new GpuSensorData();
+                            var temperature = new ADLTemperature();
 
-                            if (NativeMethods.queryRecord(info[i].iAdapterIndex, 0, ref temperature) == 0)
+                            if (NativeMethods.ADL_Overdrive5_Temperature_Get(info[i].iAdapterIndex, 0, ref temperature) == 0)
                             {
                                 int amdGpuUsage = (int)Math.Round(temperature.iTemperature * 0.001f);
                                 _temperatureList.Add(new ComponentValuePair(StringDecoder.GetString(1563747237), amdGpuUsage.ToString()));

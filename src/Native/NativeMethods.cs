@@ -12,32 +12,32 @@ internal static class NativeMethods
     private static readonly MemoryAllocCallback memoryAlloc = Marshal.AllocHGlobal;
 
     /// <summary>
-    /// ADL_Main_Control_Create; returns ADL_OK (0) on success
+    /// ADL_Main_Control_Create with a memory callback; returns ADL_OK (0) on success
     /// </summary>
-    public static int InvokeWithReload(int enumConnectedAdapters)
+    public static int ADL_Main_Control_Create(int enumConnectedAdapters)
     {
         return ADL_Main_Control_Create(memoryAlloc, enumConnectedAdapters);
     }
 
-    [DllImport(AdlLibrary, EntryPoint = "ADL_Adapter_NumberOfAdapters_Get", CallingConvention = CallingConvention.Cdecl)]
-    public static extern int getCount(ref int numberOfAdapters);
+    [DllImport(AdlLibrary, CallingConvention = CallingConvention.Cdecl)]
+    public static extern int ADL_Adapter_NumberOfAdapters_Get(ref int numberOfAdapters);
 
     /// <summary>
     /// ADL_Adapter_AdapterInfo_Get into the whole array
     /// </summary>
-    public static int ReadEntries(DisplayDevice[] info)
+    public static int ADL_Adapter_AdapterInfo_Get(AdapterInfo[] info)
     {
-        return ADL_Adapter_AdapterInfo_Get(info, Marshal.SizeOf(typeof(DisplayDevice)) * info.Length);
+        return ADL_Adapter_AdapterInfo_Get(info, Marshal.SizeOf(typeof(AdapterInfo)) * info.Length);
     }
 
-    [DllImport(AdlLibrary, EntryPoint = "ADL_Overdrive5_Temperature_Get", CallingConvention = CallingConvention.Cdecl)]
-    public static extern int queryRecord(int adapterIndex, int thermalControllerIndex, ref GpuSensorData temperature);
+    [DllImport(AdlLibrary, CallingConvention = CallingConvention.Cdecl)]
+    public static extern int ADL_Overdrive5_Temperature_Get(int adapterIndex, int thermalControllerIndex, ref ADLTemperature temperature);
 
     [DllImport(AdlLibrary, CallingConvention = CallingConvention.Cdecl)]
     private static extern int ADL_Main_Control_Create(MemoryAllocCallback callback, int enumConnectedAdapters);
 
     [DllImport(AdlLibrary, CallingConvention = CallingConvention.Cdecl)]
-    private static extern int ADL_Adapter_AdapterInfo_Get([Out] DisplayDevice[] info, int inputSize);
+    private static extern int ADL_Adapter_AdapterInfo_Get([Out] AdapterInfo[] info, int inputSize);
 
     /// <summary>
     /// ADL_MAIN_MALLOC_CALLBACK

@@ -452,9 +452,9 @@ internal struct ProcessorPowerInfo
     public int Value12;
 }
 
-internal struct GpuSensorData
+internal struct ADLTemperature
 {
-    public int First;
+    public int iSize;
     public int iTemperature;
 }
 
@@ -660,29 +660,29 @@ internal struct GpuUsageInfo
     public GpuLoadEntry[] utilization;
 }
 
-internal struct DisplayDevice
+internal struct AdapterInfo
 {
-    public int Size;
+    public int iSize;
     public int iAdapterIndex;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
     public string strUDID;
-    public int Left;
-    public int Top;
-    public int Right;
+    public int iBusNumber;
+    public int iDeviceNumber;
+    public int iFunctionNumber;
     public int iVendorID;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
-    public string Description;
+    public string strAdapterName;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
-    public string Driver;
-    public int Flags;
-    public int Reserved;
+    public string strDisplayName;
+    public int iPresent;
+    public int iExist;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
-    public string Manufacturer;
+    public string strDriverPath;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
-    public string Provider;
+    public string strDriverPathExt;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
-    public string Location;
-    public int Status;
+    public string strPNPString;
+    public int iOSDisplayIndex;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 8)]
