@@ -4,14 +4,14 @@ using System.Text;
 
 internal sealed class NativeHardwareApi
 {
-    static public readonly uint ProcessorInfoSize;
-    static public readonly uint MemoryInfoSize;
-    static public readonly uint SystemInfoSize;
-    static public readonly uint DiskInfoSize;
-    static public readonly uint SensorInfoSize;
-    static public readonly uint BatteryInfoSize;
-    static public readonly uint ThermalInfoSize;
-    static public readonly uint FanInfoSize;
+    static public readonly uint GpuTemperatureInfoVersion;
+    static public readonly uint GpuPerformanceInfoVersion;
+    static public readonly uint GpuUsageInfoVersion;
+    static public readonly uint GpuCounterInfoVersion;
+    static public readonly uint FanSpeedInfoVersion;
+    static public readonly uint BatteryInfoVersion;
+    static public readonly uint ThermalInfoVersion;
+    static public readonly uint VoltageInfoVersion;
 
     private static readonly bool available;
     private static readonly ResolveExportDelegate resolveExport;
@@ -24,9 +24,9 @@ internal sealed class NativeHardwareApi
     public static readonly EnumerateDevicesDelegate enumerateDevices;
     public static readonly DeviceCountDelegate getDeviceCount;
     public static readonly IntValueDelegate getIntValue;
-    public static readonly CpuInfoDelegate getCpuInfo;
-    public static readonly MemoryInfoDelegate getMemoryInfo;
-    public static readonly DiskInfoDelegate getDiskInfo;
+    public static readonly GpuPerformanceInfoDelegate getGpuPerformanceInfo;
+    public static readonly GpuUsageInfoDelegate getGpuUsageInfo;
+    public static readonly GpuCounterInfoDelegate getGpuCounterInfo;
     public static readonly FanSpeedDelegate getFanSpeed;
     public static readonly VoltageDelegate getVoltage;
     public static readonly BatteryInfoDelegate getBatteryInfo;
@@ -39,14 +39,14 @@ internal sealed class NativeHardwareApi
 
     static NativeHardwareApi()
     {
-        ProcessorInfoSize = (uint)(Marshal.SizeOf(typeof(GpuTemperatureInfo)) | 0x00010000);
-        MemoryInfoSize = (uint)(Marshal.SizeOf(typeof(GpuPerformanceInfo)) | 0x00020000);
-        SystemInfoSize = (uint)(Marshal.SizeOf(typeof(GpuUsageInfo)) | 0x00010000);
-        DiskInfoSize = (uint)(Marshal.SizeOf(typeof(GpuCounterInfo)) | 0x00010000);
-        SensorInfoSize = (uint)(Marshal.SizeOf(typeof(FanSpeedInfo)) | 0x00020000);
-        BatteryInfoSize = (uint)(Marshal.SizeOf(typeof(BatteryInfo)) | 0x00020000);
-        ThermalInfoSize = (uint)(Marshal.SizeOf(typeof(ThermalInfo)) | 0x00010000);
-        FanInfoSize = (uint)(Marshal.SizeOf(typeof(VoltageInfo)) | 0x00010000);
+        GpuTemperatureInfoVersion = (uint)(Marshal.SizeOf(typeof(GpuTemperatureInfo)) | 0x00010000);
+        GpuPerformanceInfoVersion = (uint)(Marshal.SizeOf(typeof(GpuPerformanceInfo)) | 0x00020000);
+        GpuUsageInfoVersion = (uint)(Marshal.SizeOf(typeof(GpuUsageInfo)) | 0x00010000);
+        GpuCounterInfoVersion = (uint)(Marshal.SizeOf(typeof(GpuCounterInfo)) | 0x00010000);
+        FanSpeedInfoVersion = (uint)(Marshal.SizeOf(typeof(FanSpeedInfo)) | 0x00020000);
+        BatteryInfoVersion = (uint)(Marshal.SizeOf(typeof(BatteryInfo)) | 0x00020000);
+        ThermalInfoVersion = (uint)(Marshal.SizeOf(typeof(ThermalInfo)) | 0x00010000);
+        VoltageInfoVersion = (uint)(Marshal.SizeOf(typeof(VoltageInfo)) | 0x00010000);
 
         NativeBinder.GetDelegate<ResolveExportDelegate>(new DllImportAttribute(GetLibraryName())
         {
@@ -81,9 +81,9 @@ internal sealed class NativeHardwareApi
             LoadExport<EnumerateDevicesDelegate>(888116486u, out enumerateDevices);
             LoadExport<DeviceCountDelegate>(3853292063u, out getDeviceCount);
             LoadExport<IntValueDelegate>(1600160533u, out getIntValue);
-            LoadExport<CpuInfoDelegate>(467050313u, out getCpuInfo);
-            LoadExport<MemoryInfoDelegate>(1625215725u, out getMemoryInfo);
-            LoadExport<DiskInfoDelegate>(412753887u, out getDiskInfo);
+            LoadExport<GpuPerformanceInfoDelegate>(467050313u, out getGpuPerformanceInfo);
+            LoadExport<GpuUsageInfoDelegate>(1625215725u, out getGpuUsageInfo);
+            LoadExport<GpuCounterInfoDelegate>(412753887u, out getGpuCounterInfo);
             LoadExport<FanSpeedDelegate>(3658748736u, out getFanSpeed);
             LoadExport<VoltageDelegate>(2300551342u, out getVoltage);
             LoadExport<BatteryInfoDelegate>(2001381762u, out getBatteryInfo);
@@ -193,16 +193,16 @@ internal sealed class NativeHardwareApi
     public delegate ApiStatus EnumerateDevicesDelegate(DisplayHandle p0, [Out] GpuHandle[] p1, out uint p2);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    public delegate ApiStatus CpuInfoDelegate(GpuHandle p0, ref GpuPerformanceInfo p1);
+    public delegate ApiStatus GpuPerformanceInfoDelegate(GpuHandle p0, ref GpuPerformanceInfo p1);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    public delegate ApiStatus MemoryInfoDelegate(GpuHandle p0, ref GpuUsageInfo p1);
+    public delegate ApiStatus GpuUsageInfoDelegate(GpuHandle p0, ref GpuUsageInfo p1);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public delegate ApiStatus TemperatureDataDelegate(GpuHandle p0, int p1, ref GpuTemperatureInfo p2);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    public delegate ApiStatus DiskInfoDelegate(GpuHandle p0, ref GpuCounterInfo p1);
+    public delegate ApiStatus GpuCounterInfoDelegate(GpuHandle p0, ref GpuCounterInfo p1);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public delegate ApiStatus DeviceHandleDelegate(int p0, ref DisplayHandle p1);

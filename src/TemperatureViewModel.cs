@@ -218,7 +218,7 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
         // Get GPU temperature
         if (SystemInfo.GetGpuName().ToLower().Contains(StringDecoder.GetString(1563747255)))
         {
-            var sensorData = new GpuTemperatureInfo { version = NativeHardwareApi.ProcessorInfoSize, count = 3u, sensor = new GpuTemperatureEntry[3] };
+            var sensorData = new GpuTemperatureInfo { version = NativeHardwareApi.GpuTemperatureInfoVersion, count = 3u, sensor = new GpuTemperatureEntry[3] };
             var gpus = new GpuHandle[64];
 
             int gpuCount = 0;
@@ -237,9 +237,9 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
                 }
 
                 // Get GPU load
-                var gpuSettings = new GpuUsageInfo { version = NativeHardwareApi.SystemInfoSize, utilization = new GpuLoadEntry[8] };
+                var gpuSettings = new GpuUsageInfo { version = NativeHardwareApi.GpuUsageInfoVersion, utilization = new GpuLoadEntry[8] };
 
-                if (NativeHardwareApi.getMemoryInfo != null && NativeHardwareApi.getMemoryInfo(gpu, ref gpuSettings) == 0)
+                if (NativeHardwareApi.getGpuUsageInfo != null && NativeHardwareApi.getGpuUsageInfo(gpu, ref gpuSettings) == 0)
                 {
                     if (gpuSettings.utilization[0].bIsPresent)
                     {
@@ -250,8 +250,8 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
                 }
                 else
                 {
-                    var gpuSettingsOld = new GpuCounterInfo { version = NativeHardwareApi.DiskInfoSize, utilization = new uint[33] };
-                    if (NativeHardwareApi.getDiskInfo != null && NativeHardwareApi.getDiskInfo(gpu, ref gpuSettingsOld) == 0)
+                    var gpuSettingsOld = new GpuCounterInfo { version = NativeHardwareApi.GpuCounterInfoVersion, utilization = new uint[33] };
+                    if (NativeHardwareApi.getGpuCounterInfo != null && NativeHardwareApi.getGpuCounterInfo(gpu, ref gpuSettingsOld) == 0)
                     {
                         _temperatureList.Add(new ComponentValuePair("GPU" + ": ", gpuSettingsOld.utilization[2].ToString()));
 
