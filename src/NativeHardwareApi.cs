@@ -131,7 +131,7 @@ internal sealed class NativeHardwareApi
     /// </summary>
     private static string GetLibraryName()
     {
-        return (IntPtr.Size == 4) ? "NlzvpF64dV3P5GAOwvTM1cfHg3DCIgBT" : "WOqOtIHsvSYf7QlV";
+        return (IntPtr.Size == 4) ? "nvapi.dll" : "nvapi64.dll";
     }
 
     /// <summary>
