@@ -45,29 +45,27 @@ public sealed class RenameResultCommand : ICommand
             new_result_name_settings.DefaultText = resultToRename.CustomName;
         }
 
-        var window = (MainWindowViewModel)Application.Current.MainWindow.DataContext;
-        window.AirspaceShow = false;
-        var rename_window = await window.DialogCoordinator.ShowInputAsync(
-            window, (string)Application.Current.FindResource(StringDecoder.GetString(1563750600)), (string)Application.Current.FindResource(StringDecoder.GetString(1563750715)), new_result_name_settings);
-        window.AirspaceShow = true;
+        var viewModel = (MainWindowViewModel)Application.Current.MainWindow.DataContext;
+        viewModel.AirspaceShow = false;
+        var new_name = await viewModel.DialogCoordinator.ShowInputAsync(
+            viewModel, (string)Application.Current.FindResource(StringDecoder.GetString(1563750600)), (string)Application.Current.FindResource(StringDecoder.GetString(1563750715)), new_result_name_settings);
+        viewModel.AirspaceShow = true;
 
-        var dbResult = resultToRename;
-
-        if (rename_window != null || dbResult.CustomName == string.Empty)
+        if (new_name != null || resultToRename.CustomName == string.Empty)
         {
-            dbResult.CustomName = rename_window;
+            resultToRename.CustomName = new_name;
         }
 
-        window.DataStore.UpdateResult(dbResult.Id, dbResult);
-        var selectesTab =
-            (ResultItem)window.Tabs.FirstOrDefault(e => e is ResultItem item && item.Result == resultToRename);
+        viewModel.DataStore.UpdateResult(resultToRename.Id, resultToRename);
+        var resultTab =
+            (ResultItem)viewModel.Tabs.FirstOrDefault(e => e is ResultItem item && item.Result == resultToRename);
 
-        if (selectesTab != null)
+        if (resultTab != null)
         {
-            var resultItem = (Result)selectesTab.Result;
-            ((ResultItem)selectesTab).Header = resultItem.Name;
+            var result = (Result)resultTab.Result;
+            resultTab.Header = result.Name;
         }
 
-        CollectionViewSource.GetDefaultView(window.Tabs).Refresh();
+        CollectionViewSource.GetDefaultView(viewModel.Tabs).Refresh();
     }
 }

@@ -52,7 +52,7 @@ namespace Renvato.Views
         {
             var page = new TemperatureMonitorPage();
            
-            if (!Service())
+            if (!IsServiceRunning())
             {
                 NavigationService?.Navigate(new ServiceRestartPage(page));
                 return;
@@ -66,7 +66,7 @@ namespace Renvato.Views
         {
             var page = new SchedulePage();
 
-            if (!Service())
+            if (!IsServiceRunning())
             {
                 NavigationService?.Navigate(new ServiceRestartPage(page));
                 return;
@@ -80,7 +80,7 @@ namespace Renvato.Views
         {
             var page = new BatteryPage();
 
-            if (!Service())
+            if (!IsServiceRunning())
             {
                 NavigationService?.Navigate(new ServiceRestartPage(page));
                 return;
@@ -91,7 +91,7 @@ namespace Renvato.Views
         }
 
 
-        private bool Service()
+        private bool IsServiceRunning()
         {
             try
             {
