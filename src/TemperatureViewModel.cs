@@ -190,7 +190,7 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
         string cpuTemps = Encoding.UTF8.GetString(dataBuffer);
 
         float cpuTempMax = 0;
-        float cpuTempSum = 0;
+        float cpuLoad = 0;
 
         foreach (string sensorEntry in cpuTemps.Split('|').Skip(1))
         {
@@ -207,12 +207,12 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
             else
             {
                 _temperatureList.Add(new ComponentValuePair(results[0] + StringDecoder.GetString(1563747166), temp.ToString(CultureInfo.InvariantCulture)));
-                cpuTempSum = temp;
+                cpuLoad = temp;
             }
         }
 
         CpuTemp = cpuTempMax < 1 ? "N/A" : cpuTempMax.ToString(StringDecoder.GetString(1563747154));
-        _cpuUsage = Math.Round(cpuTempSum).ToString(CultureInfo.InvariantCulture);
+        _cpuUsage = Math.Round(cpuLoad).ToString(CultureInfo.InvariantCulture);
         Cpu = StringDecoder.GetString(1563747146) + _cpuUsage + "%";
 
         // Get GPU temperature
@@ -237,25 +237,25 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
                 }
 
                 // Get GPU load
-                var gpuSettings = new GpuUsageInfo { version = NativeHardwareApi.GpuUsageInfoVersion, utilization = new GpuLoadEntry[8] };
+                var gpuUsage = new GpuUsageInfo { version = NativeHardwareApi.GpuUsageInfoVersion, utilization = new GpuLoadEntry[8] };
 
-                if (NativeHardwareApi.getGpuUsageInfo != null && NativeHardwareApi.getGpuUsageInfo(gpu, ref gpuSettings) == 0)
+                if (NativeHardwareApi.getGpuUsageInfo != null && NativeHardwareApi.getGpuUsageInfo(gpu, ref gpuUsage) == 0)
                 {
-                    if (gpuSettings.utilization[0].bIsPresent)
+                    if (gpuUsage.utilization[0].bIsPresent)
                     {
-                        _temperatureList.Add(new ComponentValuePair("GPU" + ": ", gpuSettings.utilization[0].percentage.ToString()));
+                        _temperatureList.Add(new ComponentValuePair("GPU" + ": ", gpuUsage.utilization[0].percentage.ToString()));
 
-                        Gpu = "GPU" + " (% Busy): " + gpuSettings.utilization[0].percentage + "%";
+                        Gpu = "GPU" + " (% Busy): " + gpuUsage.utilization[0].percentage + "%";
                     }
                 }
                 else
                 {
-                    var gpuSettingsOld = new GpuCounterInfo { version = NativeHardwareApi.GpuCounterInfoVersion, utilization = new uint[33] };
-                    if (NativeHardwareApi.getGpuCounterInfo != null && NativeHardwareApi.getGpuCounterInfo(gpu, ref gpuSettingsOld) == 0)
+                    var gpuCounters = new GpuCounterInfo { version = NativeHardwareApi.GpuCounterInfoVersion, utilization = new uint[33] };
+                    if (NativeHardwareApi.getGpuCounterInfo != null && NativeHardwareApi.getGpuCounterInfo(gpu, ref gpuCounters) == 0)
                     {
-                        _temperatureList.Add(new ComponentValuePair("GPU" + ": ", gpuSettingsOld.utilization[2].ToString()));
+                        _temperatureList.Add(new ComponentValuePair("GPU" + ": ", gpuCounters.utilization[2].ToString()));
 
-                        Gpu = "GPU" + " (% Busy): " + gpuSettingsOld.utilization[2] + "%";
+                        Gpu = "GPU" + " (% Busy): " + gpuCounters.utilization[2] + "%";
                     }
                 }
             }
@@ -278,9 +278,9 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
 
                             if (NativeMethods.ADL_Overdrive5_Temperature_Get(info[i].iAdapterIndex, 0, ref temperature) == 0)
                             {
-                                int amdGpuUsage = (int)Math.Round(temperature.iTemperature * 0.001f);
-                                _temperatureList.Add(new ComponentValuePair(StringDecoder.GetString(1563747237), amdGpuUsage.ToString()));
-                                GpuTemp = amdGpuUsage < 1 ? "N/A" : amdGpuUsage.ToString();
+                                int amdGpuTemp = (int)Math.Round(temperature.iTemperature * 0.001f);
+                                _temperatureList.Add(new ComponentValuePair(StringDecoder.GetString(1563747237), amdGpuTemp.ToString()));
+                                GpuTemp = amdGpuTemp < 1 ? "N/A" : amdGpuTemp.ToString();
                             }
                         }
                     }
@@ -300,10 +300,10 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
             OxyColor.FromRgb(166, 206, 227),
             OxyColor.FromRgb(175, 221, 138)
         }};
-        var y = new List<double>();
-        var scatterSeries = new List<double>();
+        var dates = new List<double>();
+        var temps = new List<double>();
 
-        var temperatureXAxis = new LinearAxis { Position = AxisPosition.Left, IsPanEnabled = false, IsZoomEnabled = false };
+        var valueAxis = new LinearAxis { Position = AxisPosition.Left, IsPanEnabled = false, IsZoomEnabled = false };
         var dateXAxis = new DateTimeAxis { Position = AxisPosition.Bottom, IsPanEnabled = false, IsZoomEnabled = false };
 
         var cpuUsageSeries = new ScatterSeries { Title = "CPU Usage" };
@@ -357,8 +357,8 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
             cpuTempSeries.Points.Add(new ScatterPoint(Axis.ToDouble(temperature.Date), temperature.Temp, 1));
             cpuUsageSeries.Points.Add(new ScatterPoint(Axis.ToDouble(temperature.Date), temperature.Load, 1));
             cpuUsageSeries.Points.Add(new ScatterPoint(Axis.ToDouble(DateTime.Now), 100, 0));
-            y.Add(Axis.ToDouble(temperature.Date));
-            scatterSeries.Add(temperature.Temp);
+            dates.Add(Axis.ToDouble(temperature.Date));
+            temps.Add(temperature.Temp);
         }
 
         plotModel.Series.Add(cpuTempSeries);
@@ -368,13 +368,13 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
         {
             var lineSeries = new LineSeries { Title = "Trend (Linear Regression)" };
 
-            LinearRegression.ComputeLinearFit(y.ToArray(), scatterSeries.ToArray(), 0, y.Count, out _, out var intercept, out var slope);
+            LinearRegression.ComputeLinearFit(dates.ToArray(), temps.ToArray(), 0, dates.Count, out _, out var intercept, out var slope);
 
-            var start = slope * y.Min() + intercept;
-            var end = slope * y.Max() + intercept;
+            var start = slope * dates.Min() + intercept;
+            var end = slope * dates.Max() + intercept;
 
-            lineSeries.Points.Add(new DataPoint(y.Min(), start));
-            lineSeries.Points.Add(new DataPoint(y.Max(), end));
+            lineSeries.Points.Add(new DataPoint(dates.Min(), start));
+            lineSeries.Points.Add(new DataPoint(dates.Max(), end));
 
             if (start < end)
             {
@@ -385,7 +385,7 @@ public sealed class TemperatureViewModel : INotifyPropertyChanged
         }
 
         plotModel.Axes.Add(dateXAxis);
-        plotModel.Axes.Add(temperatureXAxis);
+        plotModel.Axes.Add(valueAxis);
 
         TemperaturePlot = plotModel;
     }
