@@ -4,21 +4,21 @@ using System.Reflection;
 
 public static class AssemblyResolver
 {
-	private static Assembly FindMainAssembly(AssemblyName e)
+	private static Assembly FindMainAssembly(AssemblyName assemblyName)
 	{
-		if (e == null)
+		if (assemblyName == null)
 		{
 			throw new ArgumentNullException("assemblyName");
 		}
-		if (!e.Name.EndsWith(".resources", StringComparison.InvariantCultureIgnoreCase))
+		if (!assemblyName.Name.EndsWith(".resources", StringComparison.InvariantCultureIgnoreCase))
 		{
 			throw new ArgumentException("assemblyName");
 		}
 		Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
-		string b = e.Name.Substring(0, e.Name.Length - 10);
+		string name = assemblyName.Name.Substring(0, assemblyName.Name.Length - 10);
 		foreach (Assembly assembly in assemblies)
 		{
-			if (assembly.GetName().Name == b)
+			if (assembly.GetName().Name == name)
 			{
 				return assembly;
 			}
@@ -26,44 +26,44 @@ public static class AssemblyResolver
 		return null;
 	}
 
-	private static Assembly LoadSatelliteAssembly(AssemblyName e, Assembly requestingAssembly)
+	private static Assembly LoadSatelliteAssembly(AssemblyName assemblyName, Assembly requestingAssembly)
 	{
-		if (e != null && e.CultureInfo != null)
+		if (assemblyName != null && assemblyName.CultureInfo != null)
 		{
 			Assembly assembly;
 			for (;;)
 			{
-				string name = e.Name.Substring(0, e.Name.Length - 10);
-				string text = string.Format("{0}.{1}.resources", name, e.CultureInfo.Name);
-				assembly = (requestingAssembly ?? FindMainAssembly(e));
+				string name = assemblyName.Name.Substring(0, assemblyName.Name.Length - 10);
+				string resourceName = string.Format("{0}.{1}.resources", name, assemblyName.CultureInfo.Name);
+				assembly = requestingAssembly ?? FindMainAssembly(assemblyName);
 				if (assembly == null)
 				{
 					break;
 				}
-				using (Stream manifestResourceStream = assembly.GetManifestResourceStream(text))
+				using (Stream manifestResourceStream = assembly.GetManifestResourceStream(resourceName))
 				{
 					if (manifestResourceStream != null)
 					{
-						byte[] array = new byte[manifestResourceStream.Length];
-						manifestResourceStream.Read(array, 0, array.Length);
-						return Assembly.Load(array);
+						byte[] bytes = new byte[manifestResourceStream.Length];
+						manifestResourceStream.Read(bytes, 0, bytes.Length);
+						return Assembly.Load(bytes);
 					}
 				}
-				string name2 = e.CultureInfo.Parent.Name;
-				if (string.IsNullOrEmpty(name2))
+				string parentCulture = assemblyName.CultureInfo.Parent.Name;
+				if (string.IsNullOrEmpty(parentCulture))
 				{
 					return null;
 				}
-				e = new AssemblyName(e.FullName.Replace(string.Format("Culture={0}", e.CultureInfo.Name), string.Format("Culture={0}", name2)));
+				assemblyName = new AssemblyName(assemblyName.FullName.Replace(string.Format("Culture={0}", assemblyName.CultureInfo.Name), string.Format("Culture={0}", parentCulture)));
 			}
 			return assembly;
 		}
 		return null;
 	}
 
-	private static bool IsResourceAssembly(AssemblyName e)
+	private static bool IsResourceAssembly(AssemblyName assemblyName)
 	{
-		return e.Name.EndsWith(".resources", StringComparison.InvariantCultureIgnoreCase);
+		return assemblyName.Name.EndsWith(".resources", StringComparison.InvariantCultureIgnoreCase);
 	}
 
 	internal static Assembly OnAssemblyResolve(object sender, ResolveEventArgs args)
