@@ -233,7 +233,7 @@ public sealed class BenchmarkRunner
             SetIntegerLog(_TestResult.message);
 
             _TestResult = await new CpuTests.IntegerTest(GetRunId(), 1).RunAsync();
-            if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
+            if ((double)GetIntegerScore() / SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
             {
                 SetIntegerScore(_TestResult.value * (ulong)SystemInfo.GetProcessorCount());
                 SetIntegerLog(_TestResult.message);
@@ -252,7 +252,7 @@ public sealed class BenchmarkRunner
             SetFloatLog(_TestResult.message);
 
             _TestResult = await new CpuTests.FloatTest(GetRunId(), 1).RunAsync();
-            if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
+            if ((double)GetFloatScore() / SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
             {
                 SetFloatScore(_TestResult.value * (ulong)SystemInfo.GetProcessorCount());
                 SetFloatLog(_TestResult.message);
@@ -372,7 +372,7 @@ public sealed class BenchmarkRunner
                     SetIntegerScore(_TestResult.value);
 
                     _TestResult = await new CpuTests.IntegerTest(GetRunId(), 1).RunAsync();
-                    if ((double)GetIntegerScore() / (double)SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
+                    if ((double)GetIntegerScore() / SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
                     {
                         SetIntegerScore(_TestResult.value * (ulong)SystemInfo.GetProcessorCount());
                     }
@@ -383,7 +383,7 @@ public sealed class BenchmarkRunner
                     SetFloatScore(_TestResult.value);
 
                     _TestResult = await new CpuTests.FloatTest(GetRunId(), 1).RunAsync();
-                    if ((double)GetFloatScore() / (double)SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
+                    if ((double)GetFloatScore() / SystemInfo.GetProcessorCount() < _TestResult.value * 0.8)
                     {
                         SetFloatScore(_TestResult.value * (ulong)SystemInfo.GetProcessorCount());
                     }

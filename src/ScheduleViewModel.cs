@@ -246,7 +246,7 @@ public sealed class ScheduleViewModel : INotifyPropertyChanged
             else
             {
                 intVal = (int)r.WriteResult;
-                values.Add((double)r.ReadResult);
+                values.Add(r.ReadResult);
                 catSeriesRead.Points.Add(new ScatterPoint(Axis.ToDouble(r.Date), (int)r.ReadResult, 7));
             }
 

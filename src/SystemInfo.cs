@@ -54,7 +54,7 @@ public static class SystemInfo
 		{
 			SystemInfo.SetOsName("Unknown");
 		}
-		SystemInfo.SetOsVersion((double)Environment.OSVersion.Version.Major + (double)Environment.OSVersion.Version.Minor * 0.1);
+		SystemInfo.SetOsVersion(Environment.OSVersion.Version.Major + Environment.OSVersion.Version.Minor * 0.1);
 		try
 		{
 			ManagementObjectSearcher processorSearcher = new ManagementObjectSearcher(StringDecoder.GetString(1563752598));
@@ -163,7 +163,7 @@ public static class SystemInfo
 		}
 		if (SystemInfo.RamSize >= 958)
 		{
-			SystemInfo.SetRamDisplay(SystemInfo.FormatRamSize((double)SystemInfo.RamSize) + StringDecoder.GetString(1563752450));
+			SystemInfo.SetRamDisplay(SystemInfo.FormatRamSize(SystemInfo.RamSize) + StringDecoder.GetString(1563752450));
 		}
 		else
 		{
@@ -464,7 +464,7 @@ public static class SystemInfo
 			num += performanceCounter2.NextValue();
 			performanceCounter2.Dispose();
 		}
-		return num / (float)SystemInfo.GetProcessorCount();
+		return num / SystemInfo.GetProcessorCount();
 	}
 
 	public static string PickPrimaryGpuName(List<string> names)
@@ -477,23 +477,19 @@ public static class SystemInfo
 		{
 			if (NativeHardwareApi.IsAvailable())
 			{
-				GpuHandle[] array = new GpuHandle[64];
-				int num = 0;
-				NativeHardwareApi.getDeviceCount?.Invoke(array, out num);
+				GpuHandle[] handles = new GpuHandle[64];
+				int count = 0;
+				NativeHardwareApi.getDeviceCount?.Invoke(handles, out count);
 				List<string> deviceNames = new List<string>();
-				GpuHandle[] array2 = array;
-				int i = 0;
-				while (i < array2.Length)
+				foreach (GpuHandle gpuHandle in handles)
 				{
-					GpuHandle gpuHandle = array2[i];
 					NativeHardwareApi.GetDeviceName(gpuHandle, out string item);
 					deviceNames.Add(item);
-					i++;
 				}
 				deviceNames = (from deviceName in deviceNames
 				where !string.IsNullOrWhiteSpace(deviceName)
 				select deviceName).ToList<string>();
-				if (num == 1 || deviceNames.Any((string deviceName) => deviceName != deviceNames[0]))
+				if (count == 1 || deviceNames.Any((string deviceName) => deviceName != deviceNames[0]))
 				{
 					return names[0];
 				}
@@ -689,7 +685,7 @@ public static class SystemInfo
 		{
 			num2 = 1.0;
 		}
-		return (int)((double)SystemInfo.GetMaxClockMhz() * num2);
+		return (int)(SystemInfo.GetMaxClockMhz() * num2);
 	}
 
 	private static string CleanCpuName(string name)
@@ -801,7 +797,7 @@ public static class SystemInfo
 
 	public static string FormatMhzAsGhz(int mhz)
 	{
-		return Math.Round((double)mhz / 1000.0, 2).ToString();
+		return Math.Round(mhz / 1000.0, 2).ToString();
 	}
 
 	public static string FormatRamSize(double megabytes)

@@ -135,7 +135,7 @@ namespace Renvato.Model
         /// <returns></returns>
         private new string ToString()
         {
-            return (string) Checks.GenerateHash(this);
+            return Checks.GenerateHash(this);
         }
 
     }
