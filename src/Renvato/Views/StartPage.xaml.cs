@@ -20,25 +20,25 @@ namespace Renvato.Views
         {
             InitializeComponent();
             CpuRun.Text = SystemInfo.CpuName;
-            SystemRun.Text = SystemInfo.GetCpuSpeed();
+            CpuSpeedRun.Text = SystemInfo.GetCpuSpeed();
             GpuRun.Text = SystemInfo.GetGpuName();
-            DiskRun.Text = SystemInfo.GetRamDisplay();
+            RamRun.Text = SystemInfo.GetRamDisplay();
 
             if (RemoteCalls.GetRemoteService().GetType() == typeof(UnboundLicense) && !string.IsNullOrEmpty(RemoteCalls.GetRemoteService().Email))
             {
-                FirstNavButton.Visibility = System.Windows.Visibility.Hidden;
-                ThirdNavButton.Visibility = System.Windows.Visibility.Hidden;
-                SecondNavButton.Visibility = Visibility.Hidden;
+                MonitorButton.Visibility = Visibility.Hidden;
+                SummaryButton.Visibility = Visibility.Hidden;
+                ScheduleButton.Visibility = Visibility.Hidden;
             }
 
             if (!PowerInfo.HasBattery())
             {
-                ThirdNavButton.IsEnabled = false;
+                SummaryButton.IsEnabled = false;
             }
 
             if (Environment.OSVersion.Version.Major < 10)
             {
-                ThirdNavButton.IsEnabled = false;
+                SummaryButton.IsEnabled = false;
                 CompatibilityLabel.Content = StringDecoder.GetString(1563746848);
             }
         }
@@ -48,7 +48,7 @@ namespace Renvato.Views
             ((MainWindow)Window.GetWindow(this)).Test_Click(this, null);
         }
 
-        private void FirstNavButton_Click(object sender, RoutedEventArgs e)
+        private void MonitorButton_Click(object sender, RoutedEventArgs e)
         {
             var page = new TemperatureMonitorPage();
            
@@ -62,7 +62,7 @@ namespace Renvato.Views
             page.StartMonitoring();
         }
 
-        private void SecondNavButton_Click(object sender, RoutedEventArgs e)
+        private void ScheduleButton_Click(object sender, RoutedEventArgs e)
         {
             var page = new SchedulePage();
 
@@ -76,7 +76,7 @@ namespace Renvato.Views
             page.RefreshSchedule();
         }
 
-        private void ThirdNavButton_Click(object sender, RoutedEventArgs e)
+        private void SummaryButton_Click(object sender, RoutedEventArgs e)
         {
             var page = new BatteryPage();
 
