@@ -561,131 +561,131 @@ public static class SystemInfo
 
 	private static int MeasureCpuClock()
 	{
-		double num = 0.0;
-		double num2 = 0.0;
+		double hits = 0.0;
+		double frequency = 0.0;
 		if (SystemInfo.GetOsVersion() >= 6.1)
 		{
 			if (SystemInfo.GetOsVersion() >= 6.3)
 			{
-				int num3 = 65536;
-				IntPtr intPtr = Marshal.AllocHGlobal(num3);
-				int num4 = 0;
-				HardwareCounters.NtQuerySystemInformation(100, intPtr, num3, ref num4);
-				SystemInfo.BufferHeader bufferHeader = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr, typeof(SystemInfo.BufferHeader));
+				int bufferSize = 65536;
+				IntPtr firstBuffer = Marshal.AllocHGlobal(bufferSize);
+				int returnLength = 0;
+				HardwareCounters.NtQuerySystemInformation(100, firstBuffer, bufferSize, ref returnLength);
+				SystemInfo.BufferHeader firstHeader = (SystemInfo.BufferHeader)Marshal.PtrToStructure(firstBuffer, typeof(SystemInfo.BufferHeader));
 				Thread.Sleep(10);
-				IntPtr intPtr2 = Marshal.AllocHGlobal(num3);
-				HardwareCounters.NtQuerySystemInformation(100, intPtr2, num3, ref num4);
-				SystemInfo.BufferHeader bufferHeader2 = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr2, typeof(SystemInfo.BufferHeader));
-				SystemInfo.CounterBlock[] array = new SystemInfo.CounterBlock[SystemInfo.GetProcessorCount()];
-				for (int i = 0; i < array.Length; i++)
+				IntPtr secondBuffer = Marshal.AllocHGlobal(bufferSize);
+				HardwareCounters.NtQuerySystemInformation(100, secondBuffer, bufferSize, ref returnLength);
+				SystemInfo.BufferHeader secondHeader = (SystemInfo.BufferHeader)Marshal.PtrToStructure(secondBuffer, typeof(SystemInfo.BufferHeader));
+				SystemInfo.CounterBlock[] deltas = new SystemInfo.CounterBlock[SystemInfo.GetProcessorCount()];
+				for (int i = 0; i < deltas.Length; i++)
 				{
-					array[i].Entries = new SystemInfo.CounterEntry[2];
+					deltas[i].Entries = new SystemInfo.CounterEntry[2];
 				}
 				for (int j = 0; j < SystemInfo.GetProcessorCount(); j++)
 				{
-					SystemInfo.CounterBlock counterBlock = (SystemInfo.CounterBlock)Marshal.PtrToStructure(new IntPtr(intPtr2.ToInt64() + (long)bufferHeader2.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CounterBlock)) * j)), typeof(SystemInfo.CounterBlock));
+					SystemInfo.CounterBlock counterBlock = (SystemInfo.CounterBlock)Marshal.PtrToStructure(new IntPtr(secondBuffer.ToInt64() + secondHeader.DataOffset + Marshal.SizeOf(typeof(SystemInfo.CounterBlock)) * j), typeof(SystemInfo.CounterBlock));
 					if (counterBlock.EntryCount != 2u)
 					{
-						Marshal.FreeHGlobal(intPtr2);
-						Marshal.FreeHGlobal(intPtr);
+						Marshal.FreeHGlobal(secondBuffer);
+						Marshal.FreeHGlobal(firstBuffer);
 						return SystemInfo.GetMaxClockMhz();
 					}
 					for (int k = 0; k < (int)counterBlock.EntryCount; k++)
 					{
-						array[j].Entries[k] = counterBlock.Entries[k];
+						deltas[j].Entries[k] = counterBlock.Entries[k];
 					}
 				}
 				for (int l = 0; l < SystemInfo.GetProcessorCount(); l++)
 				{
-					SystemInfo.CounterBlock counterBlock2 = (SystemInfo.CounterBlock)Marshal.PtrToStructure(new IntPtr(intPtr.ToInt64() + (long)bufferHeader.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CounterBlock)) * l)), typeof(SystemInfo.CounterBlock));
+					SystemInfo.CounterBlock counterBlock2 = (SystemInfo.CounterBlock)Marshal.PtrToStructure(new IntPtr(firstBuffer.ToInt64() + firstHeader.DataOffset + Marshal.SizeOf(typeof(SystemInfo.CounterBlock)) * l), typeof(SystemInfo.CounterBlock));
 					if (counterBlock2.EntryCount != 2u)
 					{
-						Marshal.FreeHGlobal(intPtr2);
-						Marshal.FreeHGlobal(intPtr);
+						Marshal.FreeHGlobal(secondBuffer);
+						Marshal.FreeHGlobal(firstBuffer);
 						return SystemInfo.GetMaxClockMhz();
 					}
 					for (int m = 0; m < (int)counterBlock2.EntryCount; m++)
 					{
-						array[l].Entries[m].Counter.Combined -= counterBlock2.Entries[m].Counter.Combined;
+						deltas[l].Entries[m].Counter.Combined -= counterBlock2.Entries[m].Counter.Combined;
 					}
 				}
 				for (int n = 0; n < SystemInfo.GetProcessorCount(); n++)
 				{
-					for (int num5 = 0; num5 < 2; num5++)
+					for (int state = 0; state < 2; state++)
 					{
-						num += array[n].Entries[num5].Counter.Combined;
-						num2 += array[n].Entries[num5].Counter.Combined * (long)array[n].Entries[num5].Weight;
+						hits += deltas[n].Entries[state].Counter.Combined;
+						frequency += deltas[n].Entries[state].Counter.Combined * deltas[n].Entries[state].Weight;
 					}
 				}
-				Marshal.FreeHGlobal(intPtr2);
-				Marshal.FreeHGlobal(intPtr);
+				Marshal.FreeHGlobal(secondBuffer);
+				Marshal.FreeHGlobal(firstBuffer);
 			}
 			else
 			{
-				int num6 = 65536;
-				IntPtr intPtr3 = Marshal.AllocHGlobal(num6);
-				int num7 = 0;
-				HardwareCounters.NtQuerySystemInformation(100, intPtr3, num6, ref num7);
-				SystemInfo.BufferHeader bufferHeader3 = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr3, typeof(SystemInfo.BufferHeader));
+				int bufferSize = 65536;
+				IntPtr firstBuffer = Marshal.AllocHGlobal(bufferSize);
+				int returnLength = 0;
+				HardwareCounters.NtQuerySystemInformation(100, firstBuffer, bufferSize, ref returnLength);
+				SystemInfo.BufferHeader firstHeader = (SystemInfo.BufferHeader)Marshal.PtrToStructure(firstBuffer, typeof(SystemInfo.BufferHeader));
 				Thread.Sleep(10);
-				IntPtr intPtr4 = Marshal.AllocHGlobal(num6);
-				HardwareCounters.NtQuerySystemInformation(100, intPtr4, num6, ref num7);
-				SystemInfo.BufferHeader bufferHeader4 = (SystemInfo.BufferHeader)Marshal.PtrToStructure(intPtr4, typeof(SystemInfo.BufferHeader));
-				SystemInfo.CpuInfoBlock[] array2 = new SystemInfo.CpuInfoBlock[SystemInfo.GetProcessorCount()];
-				for (int num8 = 0; num8 < array2.Length; num8++)
+				IntPtr secondBuffer = Marshal.AllocHGlobal(bufferSize);
+				HardwareCounters.NtQuerySystemInformation(100, secondBuffer, bufferSize, ref returnLength);
+				SystemInfo.BufferHeader secondHeader = (SystemInfo.BufferHeader)Marshal.PtrToStructure(secondBuffer, typeof(SystemInfo.BufferHeader));
+				SystemInfo.CpuInfoBlock[] deltas = new SystemInfo.CpuInfoBlock[SystemInfo.GetProcessorCount()];
+				for (int i = 0; i < deltas.Length; i++)
 				{
-					array2[num8].Entries = new SystemInfo.CounterValue[2];
+					deltas[i].Entries = new SystemInfo.CounterValue[2];
 				}
-				for (int num9 = 0; num9 < SystemInfo.GetProcessorCount(); num9++)
+				for (int j = 0; j < SystemInfo.GetProcessorCount(); j++)
 				{
-					SystemInfo.CpuInfoBlock cpuInfoBlock = (SystemInfo.CpuInfoBlock)Marshal.PtrToStructure(new IntPtr(intPtr4.ToInt64() + (long)bufferHeader4.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CpuInfoBlock)) * num9)), typeof(SystemInfo.CpuInfoBlock));
+					SystemInfo.CpuInfoBlock cpuInfoBlock = (SystemInfo.CpuInfoBlock)Marshal.PtrToStructure(new IntPtr(secondBuffer.ToInt64() + secondHeader.DataOffset + Marshal.SizeOf(typeof(SystemInfo.CpuInfoBlock)) * j), typeof(SystemInfo.CpuInfoBlock));
 					if (cpuInfoBlock.EntryCount != 2u)
 					{
-						Marshal.FreeHGlobal(intPtr4);
-						Marshal.FreeHGlobal(intPtr3);
+						Marshal.FreeHGlobal(secondBuffer);
+						Marshal.FreeHGlobal(firstBuffer);
 						return SystemInfo.GetMaxClockMhz();
 					}
-					for (int num10 = 0; num10 < (int)cpuInfoBlock.EntryCount; num10++)
+					for (int k = 0; k < (int)cpuInfoBlock.EntryCount; k++)
 					{
-						array2[num9].Entries[num10] = cpuInfoBlock.Entries[num10];
+						deltas[j].Entries[k] = cpuInfoBlock.Entries[k];
 					}
 				}
-				for (int num11 = 0; num11 < SystemInfo.GetProcessorCount(); num11++)
+				for (int l = 0; l < SystemInfo.GetProcessorCount(); l++)
 				{
-					SystemInfo.CpuInfoBlock cpuInfoBlock2 = (SystemInfo.CpuInfoBlock)Marshal.PtrToStructure(new IntPtr(intPtr3.ToInt64() + (long)bufferHeader3.DataOffset + (long)(Marshal.SizeOf(typeof(SystemInfo.CpuInfoBlock)) * num11)), typeof(SystemInfo.CpuInfoBlock));
+					SystemInfo.CpuInfoBlock cpuInfoBlock2 = (SystemInfo.CpuInfoBlock)Marshal.PtrToStructure(new IntPtr(firstBuffer.ToInt64() + firstHeader.DataOffset + Marshal.SizeOf(typeof(SystemInfo.CpuInfoBlock)) * l), typeof(SystemInfo.CpuInfoBlock));
 					if (cpuInfoBlock2.EntryCount != 2u)
 					{
-						Marshal.FreeHGlobal(intPtr4);
-						Marshal.FreeHGlobal(intPtr3);
+						Marshal.FreeHGlobal(secondBuffer);
+						Marshal.FreeHGlobal(firstBuffer);
 						return SystemInfo.GetMaxClockMhz();
 					}
-					for (int num12 = 0; num12 < (int)cpuInfoBlock2.EntryCount; num12++)
+					for (int m = 0; m < (int)cpuInfoBlock2.EntryCount; m++)
 					{
-						array2[num11].Entries[num12].Value -= cpuInfoBlock2.Entries[num12].Value;
+						deltas[l].Entries[m].Value -= cpuInfoBlock2.Entries[m].Value;
 					}
 				}
-				for (int num13 = 0; num13 < SystemInfo.GetProcessorCount(); num13++)
+				for (int n = 0; n < SystemInfo.GetProcessorCount(); n++)
 				{
-					for (int num14 = 0; num14 < 2; num14++)
+					for (int state = 0; state < 2; state++)
 					{
-						num += array2[num13].Entries[num14].Value;
-						num2 += array2[num13].Entries[num14].Value * (long)array2[num13].Entries[num14].Multiplier;
+						hits += deltas[n].Entries[state].Value;
+						frequency += deltas[n].Entries[state].Value * deltas[n].Entries[state].Multiplier;
 					}
 				}
-				Marshal.FreeHGlobal(intPtr4);
-				Marshal.FreeHGlobal(intPtr3);
+				Marshal.FreeHGlobal(secondBuffer);
+				Marshal.FreeHGlobal(firstBuffer);
 			}
 		}
-		if (num > 0.0)
+		if (hits > 0.0)
 		{
-			num2 /= num;
-			num2 /= 100.0;
+			frequency /= hits;
+			frequency /= 100.0;
 		}
 		else
 		{
-			num2 = 1.0;
+			frequency = 1.0;
 		}
-		return (int)(SystemInfo.GetMaxClockMhz() * num2);
+		return (int)(SystemInfo.GetMaxClockMhz() * frequency);
 	}
 
 	private static string CleanCpuName(string name)
