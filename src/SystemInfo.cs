@@ -450,21 +450,21 @@ public static class SystemInfo
 
 	public static async Task<float> MeasureCpuUsageAsync()
 	{
-		List<PerformanceCounter> list = new List<PerformanceCounter>();
+		List<PerformanceCounter> counters = new List<PerformanceCounter>();
 		for (int i = 0; i < SystemInfo.GetProcessorCount(); i++)
 		{
-			PerformanceCounter performanceCounter = new PerformanceCounter("Processor", "% Processor Time", i.ToString());
-			performanceCounter.NextValue();
-			list.Add(performanceCounter);
+			PerformanceCounter counter = new PerformanceCounter("Processor", "% Processor Time", i.ToString());
+			counter.NextValue();
+			counters.Add(counter);
 		}
 		await Task.Delay(1000);
-		float num = 0f;
-		foreach (PerformanceCounter performanceCounter2 in list)
+		float usage = 0f;
+		foreach (PerformanceCounter counter in counters)
 		{
-			num += performanceCounter2.NextValue();
-			performanceCounter2.Dispose();
+			usage += counter.NextValue();
+			counter.Dispose();
 		}
-		return num / SystemInfo.GetProcessorCount();
+		return usage / SystemInfo.GetProcessorCount();
 	}
 
 	public static string PickPrimaryGpuName(List<string> names)
@@ -520,10 +520,10 @@ public static class SystemInfo
 
 	private static ManagementObject DetectSystemDisk()
 	{
-		string text = Environment.GetFolderPath(Environment.SpecialFolder.System).Substring(0, 2);
+		string drive = Environment.GetFolderPath(Environment.SpecialFolder.System).Substring(0, 2);
 		try
 		{
-			DriveInfoExtended driveInfoExtended = Detector.DetectFixedDrive(text, QueryType.SeekPenalty, true);
+			DriveInfoExtended driveInfoExtended = Detector.DetectFixedDrive(drive, QueryType.SeekPenalty, true);
 			SystemInfo.SetDiskSsd(driveInfoExtended.HardwareType == HardwareType.Ssd);
 			if (!string.IsNullOrEmpty(driveInfoExtended.DriveFormat))
 			{
@@ -534,7 +534,7 @@ public static class SystemInfo
 		{
 			SystemInfo.SetDiskSsd(false);
 		}
-		return SystemInfo.GetDiskDriveForVolume(text);
+		return SystemInfo.GetDiskDriveForVolume(drive);
 	}
 
 	public static ManagementObject GetDiskDriveForVolume(string drive)
