@@ -30,7 +30,7 @@ internal static partial class RemoteCallClient
 
             if (processResults.StandardOutput.Any(e => e.StartsWith(StringDecoder.GetString(1563748721))))
             {
-                var engineList = new Dictionary<string, string>
+                var versions = new Dictionary<string, string>
                 {
                     {"WinCinebenchR15-China", "3.0"},
                     {"WinCinebenchR15-United_States", "3.0"},
@@ -41,33 +41,33 @@ internal static partial class RemoteCallClient
                     {"WinCinebenchR23-United_States", StringDecoder.GetString(1563748870)}
                 };
 
-                string key = Convert.ToBase64String(Encoding.UTF8.GetBytes(ReadText(seed + engineList[kind]).Substring(0, 32)));
+                string key = Convert.ToBase64String(Encoding.UTF8.GetBytes(ReadText(seed + versions[kind]).Substring(0, 32)));
 
-                string[] result1 = new string[0];
-                foreach (string str in processResults.StandardOutput)
+                string[] fields = new string[0];
+                foreach (string line in processResults.StandardOutput)
                 {
-                    if (str.StartsWith(StringDecoder.GetString(1563748721)))
+                    if (line.StartsWith(StringDecoder.GetString(1563748721)))
                     {
-                        result1 = str.Substring(6).Split('|');
+                        fields = line.Substring(6).Split('|');
                         break;
                     }
                 }
 
-                if (result1.Length < 3 || result1[2] != BuildToken(result1[0], seed))
+                if (fields.Length < 3 || fields[2] != BuildToken(fields[0], seed))
                     throw new Exception(StringDecoder.GetString(1563748934));
 
-                var data = DecryptPayload(result1[0], key, 256);
+                var data = DecryptPayload(fields[0], key, 256);
 
-                results = new ProbeResult(result1[1]);
+                results = new ProbeResult(fields[1]);
 
                 {
                     if (data.Contains(StringDecoder.GetString(1563753632)))
                     {
-                        var arr = data.Split('|');
+                        var pair = data.Split('|');
 
-                        results.value = ulong.Parse(arr[0]);
+                        results.value = ulong.Parse(pair[0]);
 
-                        results.readValue = ulong.Parse(arr[1]);
+                        results.readValue = ulong.Parse(pair[1]);
                     }
 
                     else

@@ -146,7 +146,7 @@ public sealed class ScheduleViewModel : INotifyPropertyChanged
             OxyColor.FromRgb(32, 120, 180),
             OxyColor.FromRgb(175, 221, 138)
         };
-        var current = new List<double>();
+        var dates = new List<double>();
         var values = new List<double>();
         var catvalues = new List<double>();
         var catcurrent = new List<double>();
@@ -250,7 +250,7 @@ public sealed class ScheduleViewModel : INotifyPropertyChanged
                 catSeriesRead.Points.Add(new ScatterPoint(Axis.ToDouble(r.Date), (int)r.ReadResult, 7));
             }
 
-            current.Add(Axis.ToDouble(r.Date));
+            dates.Add(Axis.ToDouble(r.Date));
             values.Add(intVal);
             catSeries.Points.Add(new ScatterPoint(Axis.ToDouble(r.Date), intVal, 7));
 
@@ -258,7 +258,7 @@ public sealed class ScheduleViewModel : INotifyPropertyChanged
             catcurrent.Add(intVal);
         }
 
-        if (values.Count > 0 && current.Count > 0)
+        if (values.Count > 0 && dates.Count > 0)
         {
             var valuesSeries = new RectangleBarSeries { StrokeThickness = 0 };
             valuesSeries.MouseDown += (e, args) =>
@@ -271,7 +271,7 @@ public sealed class ScheduleViewModel : INotifyPropertyChanged
                 args.Handled = true;
             };
 
-            valuesSeries.Items.Add(new RectangleBarItem(current.Min() * 0.99999, values.Max(), current.Max() * 1.00001, values.Min()));
+            valuesSeries.Items.Add(new RectangleBarItem(dates.Min() * 0.99999, values.Max(), dates.Max() * 1.00001, values.Min()));
             model.Series.Add(valuesSeries);
         }
 
